@@ -1,0 +1,410 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Text.RegularExpressions;
+using QRCoder;
+
+namespace Caffe_Kasa
+{
+	partial class myClass
+	{
+		private void printProForma(object sender, System.Drawing.Printing.PrintPageEventArgs ev)
+		{
+			string[] strTextArray = new string[9999];
+				// String split into an array by line feed character. 
+			strTextArray = Regex.Split(journal, "\r\n");
+				// Various fonts to use.
+			Font printFont = new Font("Couriel New", 9);
+			SolidBrush fontBrush = new SolidBrush(Color.Black);
+			Font smallBoldfont = new Font("Couriel New", 8);
+
+			// Declare variables.
+			float lineWidth;
+			float lineHeight = 15;
+			float leftMargin = 5;
+			float topMargin = 40;
+			if(paperSize==80)
+			{
+				lineWidth = 275;
+			} else
+			{
+				lineWidth = 192;
+			}
+			Image imgs = Properties.Resources.logos_black;
+			if(paperSize==80)
+			{
+				ev.Graphics.DrawImage(imgs, 42, 5, 200, 35);
+			} else
+			{
+				ev.Graphics.DrawImage(imgs, 2, 16, 200, 30);
+			}
+			StringFormat f = new StringFormat();
+			f.FormatFlags = StringFormatFlags.DirectionRightToLeft;
+			strTextArray[0] = strTextArray[0].Replace("=", "");
+			strTextArray[0] = centeredString(strTextArray[0], (paperSize/2) - 4, '=');
+			StringFormat centerFormat = new StringFormat();
+			centerFormat.LineAlignment = StringAlignment.Center;
+			centerFormat.Alignment = StringAlignment.Center;
+			RectangleF rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
+			ev.Graphics.DrawString(strTextArray[0], printFont, fontBrush, rect1, centerFormat);
+			StringFormat stringFormat = new StringFormat();
+			StringFormat streetFormat = new StringFormat();
+			streetFormat.Alignment= System.Drawing.StringAlignment.Far;
+			stringFormat.Alignment=System.Drawing.StringAlignment.Near;
+			topMargin += 15;
+			rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
+			string nasloviArtikli = "Артикли";
+			int ordinalNumber = 0;
+			int artStartIndex = seekEleInArr(strTextArray,nasloviArtikli);
+			for(int i=1; i<artStartIndex-1; i++)
+			{
+				topMargin += 15;
+				rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
+				string[] nasloviarts= Regex.Split(strTextArray[i],"   ");
+				List<string> nasrtresult = new List<string>();
+				foreach(var nasar in nasloviarts)
+				{
+					if(!string.IsNullOrEmpty(nasar))
+					{
+						nasrtresult.Add(nasar);
+					}
+				}
+				nasloviarts=nasrtresult.ToArray();
+				if(i<=6)
+				{
+					try
+					{
+						if(nasloviarts[1].Trim().Length>1)
+						{
+							ev.Graphics.DrawString(nasloviarts[0].Trim(), printFont, fontBrush, rect1, stringFormat);
+							ev.Graphics.DrawString(nasloviarts[1].Trim(), printFont, fontBrush, rect1, streetFormat);
+						} else {
+							ev.Graphics.DrawString(nasloviarts[0].Trim(), printFont, fontBrush, rect1, centerFormat);
+						}
+					}
+					catch
+					{
+					ev.Graphics.DrawString(nasloviarts[0].Trim(), printFont, fontBrush, rect1, centerFormat);
+					}
+				} else
+				{
+					ev.Graphics.DrawString(nasloviarts[0].Trim(), printFont, fontBrush, rect1, stringFormat);
+					ev.Graphics.DrawString(nasloviarts[1].Trim(), printFont, fontBrush, rect1, streetFormat);
+				}
+				ordinalNumber = i;
+			}
+			topMargin += 15;
+			ordinalNumber++;
+			int stLen = 10;
+			rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
+			strTextArray[artStartIndex] = strTextArray[artStartIndex].Replace("-", "");
+			if(paperSize!=80)
+			{
+				stLen=0;
+				strTextArray[ordinalNumber] = strTextArray[ordinalNumber].Replace("-", "");
+			}
+			ev.Graphics.DrawString(centeredString(strTextArray[ordinalNumber].Trim(), (paperSize/2)+stLen, '-'), printFont, fontBrush, rect1, centerFormat);
+			topMargin += 15;
+			ordinalNumber++;
+			rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
+			ev.Graphics.DrawString(strTextArray[ordinalNumber].Trim(), printFont, fontBrush, rect1, stringFormat);
+
+			topMargin += 15;
+			ordinalNumber++;
+			rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
+			ev.Graphics.DrawString(strTextArray[ordinalNumber].Trim(), printFont, fontBrush, rect1, stringFormat);
+			ordinalNumber++;
+
+			string[] headerArray = Regex.Split(strTextArray[ordinalNumber]," ");
+			List<string> hdrresult = new List<string>();
+			foreach(var nasar in headerArray)
+			{
+				if(!string.IsNullOrEmpty(nasar))
+				{
+					hdrresult.Add(nasar);
+				}
+			}
+			headerArray = hdrresult.ToArray();
+			topMargin += 15;
+			rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
+			ev.Graphics.DrawString(headerArray[0],  printFont, fontBrush, rect1, stringFormat);
+			if(paperSize==80)
+			{
+				rect1 = new RectangleF(leftMargin, topMargin, lineWidth-172, lineHeight);
+				ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, streetFormat);
+				rect1 = new RectangleF(leftMargin, topMargin, lineWidth-84, lineHeight);
+				ev.Graphics.DrawString(headerArray[2], printFont, fontBrush, rect1, streetFormat);
+			}  else
+			{
+				rect1 = new RectangleF(leftMargin, topMargin, lineWidth-109, lineHeight);
+				ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, streetFormat);
+				rect1 = new RectangleF(leftMargin, topMargin, lineWidth-47, lineHeight);
+				ev.Graphics.DrawString(headerArray[2], printFont, fontBrush, rect1, streetFormat);
+			}
+			rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
+			ev.Graphics.DrawString(headerArray[3], printFont, fontBrush, rect1, streetFormat);
+			ordinalNumber++;
+			for(int h=(artStartIndex+3); h<strTextArray.Count(); h+=2)
+			{
+				if (strTextArray[h].Substring(0,5) != "-----" )
+				{
+					topMargin += 15;
+					rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
+					ev.Graphics.DrawString(strTextArray[h], printFont, fontBrush, rect1, stringFormat);
+					headerArray = null;
+					headerArray = Regex.Split(strTextArray[h+1]," ");
+					hdrresult = new List<string>();
+					foreach(var nasar in headerArray)
+					{
+						if(!string.IsNullOrEmpty(nasar))
+						{
+							hdrresult.Add(nasar);
+						}
+					}
+					headerArray = hdrresult.ToArray();
+					topMargin += 15;
+					if(paperSize==80)
+					{
+						rect1 = new RectangleF(leftMargin, topMargin, lineWidth-172, lineHeight);
+						ev.Graphics.DrawString(headerArray[0], printFont, fontBrush, rect1, streetFormat);
+						rect1 = new RectangleF(leftMargin, topMargin, lineWidth-84, lineHeight);
+						ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, streetFormat);
+					} else
+					{
+						rect1 = new RectangleF(leftMargin, topMargin, lineWidth-109, lineHeight);
+						ev.Graphics.DrawString(headerArray[0], printFont, fontBrush, rect1, streetFormat);
+						rect1 = new RectangleF(leftMargin, topMargin, lineWidth-67, lineHeight);
+						ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, streetFormat);
+					}
+					rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
+					ev.Graphics.DrawString(headerArray[2], printFont, fontBrush, rect1, streetFormat);
+					ordinalNumber=h+1;
+				}else
+				{
+					break;
+				}
+			}
+			ordinalNumber++;
+			topMargin += 15;
+			rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
+			ev.Graphics.DrawString(centeredString(strTextArray[ordinalNumber],paperSize,'-'), printFont, fontBrush, rect1, centerFormat);
+			ordinalNumber++;
+			for(int i=ordinalNumber; i<strTextArray.Count(); i++)
+			{
+				if (strTextArray[i].Substring(0,8) != "========" )
+				{
+					topMargin += 15;
+					rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
+					headerArray = Regex.Split(strTextArray[i],"    ");
+					hdrresult = new List<string>();
+					foreach(var nasar in headerArray)
+					{
+						if(!string.IsNullOrEmpty(nasar))
+						{
+							hdrresult.Add(nasar);
+						}
+					}
+					headerArray = hdrresult.ToArray();
+					ev.Graphics.DrawString(headerArray[0], printFont, fontBrush, rect1, stringFormat);
+					ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, streetFormat);
+				}else
+				{
+					ordinalNumber=i;
+					break;
+				}
+			}
+			topMargin += 15;
+			rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
+			ev.Graphics.DrawString(centeredString(strTextArray[ordinalNumber],paperSize/2,'='), printFont, fontBrush, rect1, centerFormat);
+
+			topMargin += 15;
+			ordinalNumber++;
+			rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
+			ev.Graphics.DrawString(centeredString(strTextArray[ordinalNumber].Trim(),paperSize/2,' '), printFont, fontBrush, rect1, centerFormat);
+
+			topMargin += 15;
+			ordinalNumber++;
+			rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
+			strTextArray[ordinalNumber] = strTextArray[ordinalNumber].Replace("=", "");
+			ev.Graphics.DrawString(centeredString(strTextArray[ordinalNumber],paperSize/2,'='), printFont, fontBrush, rect1, centerFormat);
+
+			ordinalNumber++;
+			for(int i=ordinalNumber; i<strTextArray.Count(); i++)
+			{
+				if (strTextArray[i].Substring(0,5) != "-----" )
+				{
+					topMargin += 15;
+					headerArray = null;
+					headerArray = Regex.Split(strTextArray[i]," ");
+					hdrresult = new List<string>();
+					foreach(var nasar in headerArray)
+					{
+						if(!string.IsNullOrEmpty(nasar))
+						{
+							hdrresult.Add(nasar);
+						}
+					}
+					headerArray = hdrresult.ToArray();
+					rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
+					ev.Graphics.DrawString(headerArray[0], printFont, fontBrush, rect1, stringFormat);
+					if(paperSize==80)
+					{
+						rect1 = new RectangleF(leftMargin, topMargin, lineWidth-172, lineHeight);
+						ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, streetFormat);
+						rect1 = new RectangleF(leftMargin, topMargin, lineWidth-84, lineHeight);
+						ev.Graphics.DrawString(headerArray[2], printFont, fontBrush, rect1, streetFormat);
+					} else
+					{
+						rect1 = new RectangleF(leftMargin, topMargin, lineWidth-109, lineHeight);
+						ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, streetFormat);
+						rect1 = new RectangleF(leftMargin, topMargin, lineWidth-47, lineHeight);
+						ev.Graphics.DrawString(headerArray[2], printFont, fontBrush, rect1, streetFormat);
+					}
+					rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
+					ev.Graphics.DrawString(headerArray[3], printFont, fontBrush, rect1, streetFormat);
+				}else
+				{
+					ordinalNumber=i;
+					break;
+				}
+			}
+			topMargin += 15;
+			rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
+			ev.Graphics.DrawString(centeredString(strTextArray[ordinalNumber],paperSize,'-'), printFont, fontBrush, rect1, centerFormat);
+			ordinalNumber++;
+
+			headerArray = null;
+			headerArray = Regex.Split(strTextArray[ordinalNumber],"   ");
+			hdrresult = new List<string>();
+			foreach(var nasar in headerArray)
+			{
+				if(!string.IsNullOrEmpty(nasar))
+				{
+					hdrresult.Add(nasar);
+				}
+			}
+			headerArray = hdrresult.ToArray();
+
+			topMargin += 15;
+			rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
+			ev.Graphics.DrawString(headerArray[0], printFont, fontBrush, rect1, stringFormat);
+			ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, streetFormat);
+			ordinalNumber++;
+
+			topMargin += 15;
+			rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
+			ev.Graphics.DrawString(centeredString(strTextArray[ordinalNumber],paperSize/2,'='), printFont, fontBrush, rect1, centerFormat);
+			headerArray = null;
+
+			ordinalNumber++;
+			headerArray = Regex.Split(strTextArray[ordinalNumber],"    ");
+			hdrresult = new List<string>();
+			foreach(var nasar in headerArray)
+			{
+				if(!string.IsNullOrEmpty(nasar))
+				{
+					hdrresult.Add(nasar);
+				}
+			}
+			headerArray = hdrresult.ToArray();
+			if(paperSize==80)
+			{
+				topMargin += 15;
+				rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
+				ev.Graphics.DrawString(headerArray[0], printFont, fontBrush, rect1, stringFormat);
+				ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, streetFormat);
+			} else
+			{
+				topMargin += 15;
+				rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
+				ev.Graphics.DrawString(headerArray[0], printFont, fontBrush, rect1, stringFormat);
+				topMargin += 15;
+				rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
+				ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, stringFormat);
+			}
+			headerArray = null;
+
+			ordinalNumber++;
+			headerArray = Regex.Split(strTextArray[ordinalNumber],"  ");
+			hdrresult = new List<string>();
+			foreach(var nasar in headerArray)
+			{
+				if(!string.IsNullOrEmpty(nasar))
+				{
+					hdrresult.Add(nasar);
+				}
+			}
+			headerArray = hdrresult.ToArray();
+			if(paperSize==80)
+			{
+				topMargin += 15;
+				rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
+				ev.Graphics.DrawString(headerArray[0],printFont, fontBrush, rect1, stringFormat);
+				ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, streetFormat);
+			} else
+			{
+				topMargin += 15;
+				rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
+				ev.Graphics.DrawString(headerArray[0], printFont, fontBrush, rect1, stringFormat);
+				topMargin += 15;
+				rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
+				ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, stringFormat);
+			}
+			headerArray = null;
+
+			ordinalNumber++;
+			headerArray = Regex.Split(strTextArray[ordinalNumber],"    ");
+			hdrresult = new List<string>();
+			foreach(var nasar in headerArray)
+			{
+				if(!string.IsNullOrEmpty(nasar))
+				{
+					hdrresult.Add(nasar);
+				}
+			}
+			headerArray = hdrresult.ToArray();
+			if(paperSize==80)
+			{
+				topMargin += 15;
+				rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
+				ev.Graphics.DrawString(headerArray[0], printFont, fontBrush, rect1, stringFormat);
+				ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, streetFormat);
+			} else
+			{
+				topMargin += 15;
+				rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
+				ev.Graphics.DrawString(headerArray[0], printFont, fontBrush, rect1, stringFormat);
+				topMargin += 15;
+				rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
+				ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, stringFormat);
+			}
+			ordinalNumber++;
+			topMargin += 15;
+			rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
+			ev.Graphics.DrawString(centeredString(strTextArray[ordinalNumber],paperSize/2, '='), printFont, fontBrush, rect1,  centerFormat);
+
+			var qrGenerator = new QRCodeGenerator();
+			var qrCodeData = qrGenerator.CreateQrCode(verificationUrl, QRCodeGenerator.ECCLevel.Q);
+			var qrCode = new QRCode(qrCodeData);
+			System.Drawing.Bitmap qrCodeImage = qrCode.GetGraphic(20);
+			Image ex1 = (Bitmap)qrCodeImage.Clone();
+			if(paperSize==80)
+			{
+				ordinalNumber++;
+				topMargin += 210;
+				rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
+				strTextArray[ordinalNumber] = strTextArray[ordinalNumber].Replace("=", "");
+				ev.Graphics.DrawString(centeredString(strTextArray[ordinalNumber],(paperSize / 2)-6, '='), printFont, fontBrush, rect1,  centerFormat);
+			} else
+			{
+				ev.Graphics.DrawImage(ex1, 4, (ordinalNumber + 4) * 16, 200, 200);
+				ordinalNumber++;
+				topMargin += 210;
+				rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
+				strTextArray[ordinalNumber] = strTextArray[ordinalNumber].Replace("=", "");
+				ev.Graphics.DrawString(centeredString(strTextArray[ordinalNumber],(paperSize / 2)-6, '='), printFont, fontBrush, rect1,  centerFormat);
+			}
+		}
+	}
+}
