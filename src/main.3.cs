@@ -1,4 +1,3 @@
-using AutoUpdaterDotNET;
 using MySql.Data.MySqlClient;
 using Syncfusion.Windows.Forms;
 using System;

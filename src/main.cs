@@ -157,7 +157,7 @@ namespace Caffe_Kasa
 
         private void _password_KeyDown(object sender, KeyEventArgs e)
         {
-            if (e.KeyCode.ToString() == "Return")
+            if (e.KeyCode == Keys.Return)
             {
                 KeyPreview = false;
                 _loginMe();

@@ -1,10 +1,7 @@
 using System;
 using System.Data;
 using MySql.Data.MySqlClient;
-using Syncfusion.WinForms.Controls;
 using Syncfusion.Windows.Forms;
-using System.Windows;
-using Syncfusion.Windows.Forms.Tools;
 using System.Windows.Forms;
 using System.Drawing;
 using Syncfusion;

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using System.Drawing.Imaging;
 using System.Linq;
 using System.Windows.Forms;
-using INIFileParser;
-using INIFileParser.Interface;
 using System.Data.SqlClient;
 using Cyrillic.Convert;
 using static Caffe_Kasa.myClass;

@@ -1,4 +1,3 @@
-using INIFileParserNamespace;
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
@@ -783,7 +782,7 @@ namespace Caffe_Kasa
                 readerTmpracuni.Read();
                 try
                 {
-                    _brojRacuna = myClass.toDouble(readerTmpracuni["idRacuna"].ToString());
+                    _brojRacuna = toDouble(readerTmpracuni["idRacuna"].ToString());
 
                 }
                 catch
