@@ -522,7 +522,7 @@ namespace Caffe_Kasa
             label12.Name = "label12";
             label12.Size = new System.Drawing.Size(74, 16);
             label12.TabIndex = 9;
-            label12.Text = "Do datuma";
+            label12.Text = "Od datuma";
             label11.Anchor = AnchorStyles.Right;
             label11.AutoSize = true;
             label11.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
@@ -530,7 +530,7 @@ namespace Caffe_Kasa
             label11.Name = "label11";
             label11.Size = new System.Drawing.Size(74, 16);
             label11.TabIndex = 6;
-            label11.Text = "Od datuma";
+            label11.Text = "Do datuma";
             odD.Anchor = AnchorStyles.Left;
             odD.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             odD.Format = DateTimePickerFormat.Short;
@@ -582,7 +582,7 @@ namespace Caffe_Kasa
             label13.Name = "label13";
             label13.Size = new System.Drawing.Size(74, 16);
             label13.TabIndex = 9;
-            label13.Text = "Do datuma";
+            label13.Text = "Od datuma";
             label14.Anchor = AnchorStyles.Right;
             label14.AutoSize = true;
             label14.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
@@ -590,7 +590,7 @@ namespace Caffe_Kasa
             label14.Name = "label14";
             label14.Size = new System.Drawing.Size(74, 16);
             label14.TabIndex = 6;
-            label14.Text = "Od datuma";
+            label14.Text = "Do datuma";
             artOdDatuma.Anchor = AnchorStyles.Left;
             artOdDatuma.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             artOdDatuma.Format = DateTimePickerFormat.Short;

@@ -15,6 +15,7 @@ namespace Caffe_Kasa
     {
         private void printPresekStanja(Object sender, PrintPageEventArgs ev)
         {
+            myClass.stranaZaStampu(ev.Graphics);
             Font printFont = new Font("Couriel New", 8);
             SolidBrush myBrush = new SolidBrush(Color.Black);
 
@@ -630,6 +631,11 @@ namespace Caffe_Kasa
                 pd1.PrinterSettings.PrinterName = myClass.PrinterName;
                 pd1.PrintPage += new PrintPageEventHandler(printDnevniIzvestaj);
                 pd1.Print();
+
+                fillBox();
+                tableDnevniReport.Dock = DockStyle.Fill;
+                tableDnevniReport.Visible = true;
+                tableIzvestaj.Visible = false;
             }
 
         }

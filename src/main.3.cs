@@ -50,7 +50,7 @@ namespace Caffe_Kasa
                 promet.Text = sumSum.ToString();
                 reader.Close();
 
-                q = "select  sum(_kes) as _kes, sum(_kartica) as _kartica, sum(_cek) as _cek from racuni where idMag = @idMag and dayNumber = @dayNumber and state = 1";
+                q = "select  sum(_Cash) as _kes, sum(_Card) as _kartica, sum(_Check) as _cek from racuni where idMag = @idMag and dayNumber = @dayNumber and state = 1";
                 komanda = new MySqlCommand(q, conn);
                 komanda.Parameters.AddWithValue("@idMag", myClass.__idMagacina);
                 komanda.Parameters.AddWithValue("@dayNumber", myClass._dayNumber);

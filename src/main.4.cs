@@ -14,6 +14,7 @@ namespace Caffe_Kasa
         private void pd_PrintProdajaArtikalaperiodBlack(object sender, PrintPageEventArgs ev)
 
         {
+            myClass.stranaZaStampu(ev.Graphics);
             Font printFont = new Font("Couriel New", 11f, FontStyle.Bold);
 
             int lm = ev.MarginBounds.Left;

@@ -28,6 +28,7 @@ namespace Caffe_Kasa
         // zaglavlje kao kod preseka stanja, pa neto prodaja (prodaja - refundacija) po nacinu placanja i neto izlazni PDV po stopi
         private void printNetoIzvestaj(PrintPageEventArgs ev, string[] naslov, string uslov, params MySqlParameter[] parametri)
         {
+            myClass.stranaZaStampu(ev.Graphics);
             Font printFont = new Font("Couriel New", 8);
             SolidBrush myBrush = new SolidBrush(Color.Black);
             float pageWidth = myClass.paperSize == 80 ? 275 : 192;

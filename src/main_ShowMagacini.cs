@@ -30,6 +30,7 @@ namespace Caffe_Kasa
         }
         private void pd_PrintProdajaArtikalaMagacini(object sender, PrintPageEventArgs ev)
         {
+            myClass.stranaZaStampu(ev.Graphics);
             Font printFont = new Font("Couriel New", 11, FontStyle.Bold);
             int left = ev.MarginBounds.Left;
             int top = ev.MarginBounds.Top;
@@ -178,6 +179,7 @@ namespace Caffe_Kasa
         }
         private void pd_PrintProdajaArtikalaperiod(object sender, PrintPageEventArgs ev)
         {
+            myClass.stranaZaStampu(ev.Graphics);
             Font printFont = new Font("Couriel New", 11, FontStyle.Bold);
             int left = ev.MarginBounds.Left;
             int top = ev.MarginBounds.Top;
@@ -347,6 +349,7 @@ namespace Caffe_Kasa
         }
         private void pd_PrintProdajaArtikalaperiodStorno(object sender, PrintPageEventArgs ev)
         {
+            myClass.stranaZaStampu(ev.Graphics);
             Font printFont = new Font("Couriel New", 11, FontStyle.Bold);
             int left = ev.MarginBounds.Left;
             int top = ev.MarginBounds.Top;

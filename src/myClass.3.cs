@@ -12,6 +12,7 @@ namespace Caffe_Kasa
     {
         private void printInvoice(object sender, PrintPageEventArgs ev)
         {
+            myClass.stranaZaStampu(ev.Graphics);
             #region print initialization
 
             string[] lines = new string[9999];

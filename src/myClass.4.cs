@@ -11,6 +11,7 @@ namespace Caffe_Kasa
 	{
 		private void printProForma(object sender, System.Drawing.Printing.PrintPageEventArgs ev)
 		{
+			myClass.stranaZaStampu(ev.Graphics);
 			string[] strTextArray = new string[9999];
 				// String split into an array by line feed character. 
 			strTextArray = Regex.Split(journal, "\r\n");

@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Specialized;
 using System.Configuration;
 using System.Diagnostics;
+using System.Drawing;
 using System.Globalization;
 using MySql.Data.MySqlClient;
 
@@ -50,6 +52,13 @@ namespace Caffe_Kasa
                 if (niz[i] != null && niz[i].Contains(tekst)) return i;
             }
             return -1;
+        }
+
+        // Mono (libgdiplus) na stampacu crta u tackama, a tekst u pravougaoniku odseca u jedinicama ekrana,
+        // pa se taj tekst ne vidi; u tackama se oboje slaze. Pod .NET-om strana ostaje kakva jeste.
+        public static void stranaZaStampu(Graphics g)
+        {
+            if (Type.GetType("Mono.Runtime") != null) g.PageUnit = GraphicsUnit.Point;
         }
 
         public bool IsProcessOpen(string name)

@@ -24,6 +24,7 @@ namespace Caffe_Kasa
         #region [ Print ]
         private void printInvoiceTest(object sender, PrintPageEventArgs ev)
         {
+            myClass.stranaZaStampu(ev.Graphics);
 
             string[] nizNaziv = new string[9999];
             nizNaziv = Regex.Split(journal, "\r\n");
@@ -933,7 +934,7 @@ namespace Caffe_Kasa
 
         public int seek_element(string[,] t_vta, string naziv_stope)
         {
-            int index = 0;
+            int index = -1;
             for (int i = 0; i < t_vta.GetLength(0); i++)
             {
                 if (t_vta[i, 0] == naziv_stope)

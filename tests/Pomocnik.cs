@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using MySql.Data.MySqlClient;
@@ -34,6 +35,22 @@ namespace Caffe_Kasa.Tests
             Sql("update system set dayNumber = 7");
             Sql("insert into _konobari (id, ime, prezime, nadimak, sifra, sifra_kartice, omogucen, tip) values (1, 'Pera', 'Peric', 'P', '1111', 'K-1111', 1, 1)");
             Sql("insert into poreskestope (id, nazivStope, vrednost) values (1, 'A', 20), (2, 'E', 10)");
+            Sql("insert into magacini (id, naziv) values (1, 'Sank'), (2, 'Kuhinja')");
+            Sql("insert into artikli (id, naziv, hrana, roba, idStope) values (1, 'Kafa', 0, 1, 1), (2, 'Pica', 1, 0, 1), (3, 'Sok', 0, 1, 1)");
+        }
+
+        // Fiskalizovan racun (state 1) dana 7 u magacinu 1, sa porezom po oznaci A.
+        public static void Racun(int id, string racunar, int transakcija, double gotovina, double kartica, double porez, string datum, int dan = 7)
+        {
+            Sql("insert into racuni (id, datum, _datum, dayNumber, idMag, computer_id, ukupno, _Cash, _Card, state, invoiceType, transactionType) " +
+                "values (@p0, @p1, date_format(@p1, '%Y%m%d'), @p2, 1, @p3, @p4 + @p5, @p4, @p5, 1, 0, @p6)", id, datum, dan, racunar, gotovina, kartica, transakcija);
+            Sql("insert into taxItems (id_racuna, categoryType, label, amount, rate, categoryName) values (@p0, 0, 'A', @p1, 20, 'PDV')", id, porez);
+        }
+
+        public static void Stavka(int idRacuna, int idArt, double kolicina, double cena, int magacin = 1, int isFiskal = 1, int storno = 0, int tmpId = 0)
+        {
+            Sql("insert into stracuni (idRacuna, tmpID, idArt, naziv, kolicina, cena, storno, isFiskal, _skinutiSa) select @p0, @p1, id, naziv, @p2, @p3, @p4, @p5, @p6 from artikli where id = @p7",
+                idRacuna, tmpId, kolicina, cena, storno, isFiskal, magacin, idArt);
         }
 
         public static T Polje<T>(object objekat, string ime)
@@ -77,8 +94,8 @@ namespace Caffe_Kasa.Tests
             do
             {
                 Thread.Sleep(300);
-                nove = Directory.GetFiles(PdfFolder, "*.pdf").Where(f => !pre.Contains(f)).OrderBy(f => File.GetLastWriteTimeUtc(f)).ThenBy(f => f).ToArray();
-            } while (nove.Length < brojDokumenata && sat.Elapsed.TotalSeconds < 60);
+                nove = Directory.GetFiles(PdfFolder, "*.pdf").Where(f => !pre.Contains(f)).OrderBy(f => int.Parse(Regex.Match(f, @"job_(\d+)").Groups[1].Value)).ToArray();
+            } while ((nove.Length < brojDokumenata || brojDokumenata == 0) && sat.Elapsed.TotalSeconds < (brojDokumenata == 0 ? 3 : 60));
             Assert.That(nove.Length, Is.EqualTo(brojDokumenata), "broj odstampanih dokumenata");
             Thread.Sleep(500);
             return nove.Select(Tekst).ToArray();
