@@ -72,7 +72,7 @@ namespace Caffe_Kasa
         public string toStr(double num)
         {
             string ret = "0";
-            double fractional = num - Math.Round(num, 0);
+            double fractional = num - Math.Truncate(num);
             ret = (num - fractional).ToString();
             if (fractional != 0)
             {

@@ -87,6 +87,7 @@ namespace Caffe_Kasa.Tests
         public static string[] Stampano(int brojDokumenata, Action stampa)
         {
             Directory.CreateDirectory(PdfFolder);
+            for (int i = 0; i < 50 && Izlaz("lpstat", "-o").Trim().Length > 0; i++) Thread.Sleep(200);   // prethodna stampa je gotova
             HashSet<string> pre = new HashSet<string>(Directory.GetFiles(PdfFolder, "*.pdf"));
             stampa();
             Stopwatch sat = Stopwatch.StartNew();
@@ -101,9 +102,11 @@ namespace Caffe_Kasa.Tests
             return nove.Select(Tekst).ToArray();
         }
 
-        static string Tekst(string pdf)
+        static string Tekst(string pdf) => Izlaz("pdftotext", "-layout \"" + pdf + "\" -");
+
+        static string Izlaz(string program, string argumenti)
         {
-            Process p = Process.Start(new ProcessStartInfo("pdftotext", "-layout \"" + pdf + "\" -") { RedirectStandardOutput = true, UseShellExecute = false });
+            Process p = Process.Start(new ProcessStartInfo(program, argumenti) { RedirectStandardOutput = true, UseShellExecute = false });
             string tekst = p.StandardOutput.ReadToEnd();
             p.WaitForExit();
             return tekst;
