@@ -46,7 +46,7 @@ namespace Caffe_Kasa.Tests
             Assert.That(Sql("select concat_ws('|', label, amount, rate) from taxItems where id_racuna = 10"), Is.EqualTo("A|83.33|20"));
 
             Assert.That(racun, Does.Contain("10:100000002"));   // ID kupca sa prefiksom iz seekPibPP
-            Assert.That(racun, Does.Match(@"Kafa \(A\)[\s\S]*150,00\s+2\s+300,00"));
+            Assert.That(racun, Does.Match(@"Kafa\(A\)\s*150,002300,00"));
             Assert.That(racun, Does.Contain("83,33").And.Contain(broj));
 
             Assert.That(Sql("select count(*) from stracuni where isFiskal = 0"), Is.EqualTo("0"));

@@ -47,11 +47,11 @@ namespace Caffe_Kasa.Tests
         public void Presek_stanja_stampa_promet_ove_kase()
         {
             string strana = Stampaj(1, "_presekStanja", "Yes")[0];
-            Assert.That(strana, Does.Contain("PRESEK STANJA"));
-            Assert.That(strana, Does.Match(@"Gotovinsko.*\s500\.00"));   // prodaja kase 1, bez kase 2
-            Assert.That(strana, Does.Match(@"Gotovinsko.*\s150\.00"));   // refundacija
-            Assert.That(strana, Does.Match(@"Gotovinsko.*\s350\.00"));   // zbirno
-            Assert.That(strana, Does.Match(@"Stopa: A - 20%\s+108\.33"));
+            Assert.That(strana, Does.Contain("PRESEKSTANJA"));
+            Assert.That(strana, Does.Match(@"(?m)Gotovinsko.*:500\.00$"));   // prodaja kase 1, bez kase 2
+            Assert.That(strana, Does.Match(@"(?m)Gotovinsko.*:150\.00$"));   // refundacija
+            Assert.That(strana, Does.Match(@"(?m)Gotovinsko.*:350\.00$"));   // zbirno
+            Assert.That(strana, Does.Match(@"Stopa:A-20%108\.33"));
             Assert.That(strana, Does.Not.Contain("1,000.00"));
         }
 
@@ -65,11 +65,11 @@ namespace Caffe_Kasa.Tests
         public void Dnevni_izvestaj_stampa_pa_KEP_upisuje_sume()
         {
             string strana = Stampaj(1, "_dnevni", "Yes")[0];
-            Assert.That(strana, Does.Contain("DNEVNI IZVE"));
-            Assert.That(strana, Does.Match(@"Gotovinsko.*\s1,350\.00"));   // sve kase, prodaja - refundacija
-            Assert.That(strana, Does.Match(@"Kartica:.*\s300\.00"));
-            Assert.That(strana, Does.Match(@"Stopa: A - 20%\s+275\.00"));
-            Assert.That(strana, Does.Match(@"Stopa: E - 10%\s+0\.00"));          // stopa bez prometa
+            Assert.That(strana, Does.Contain("DNEVNIIZVE"));
+            Assert.That(strana, Does.Match(@"(?m)Gotovinsko.*:1,350\.00$"));   // sve kase, prodaja - refundacija
+            Assert.That(strana, Does.Match(@"(?m)Kartica:300\.00$"));
+            Assert.That(strana, Does.Match(@"Stopa:A-20%275\.00"));
+            Assert.That(strana, Does.Match(@"(?m)Stopa:E-10%0\.00$"));          // stopa bez prometa
 
             Assert.That(Polje<TableLayoutPanel>(prozor, "tableDnevniReport").Visible, Is.True);
             Assert.That(Polje<TextBox>(prozor, "robaUkupno").Text, Is.EqualTo("1450"));
@@ -108,8 +108,8 @@ namespace Caffe_Kasa.Tests
 
             string strana = Stampaj(1, "ok", "Yes")[0];
             Assert.That(strana, Does.Contain("05.12.2026"));
-            Assert.That(strana, Does.Match(@"Gotovinsko.*\s1,350\.00"));   // bez racuna od 01.12.
-            Assert.That(strana, Does.Match(@"Stopa: A - 20%\s+275\.00"));
+            Assert.That(strana, Does.Match(@"(?m)Gotovinsko.*:1,350\.00$"));   // bez racuna od 01.12.
+            Assert.That(strana, Does.Match(@"Stopa:A-20%275\.00"));
 
             Polje<Button>(prozor, "odustani").PerformClick();
             Assert.That(Polje<TableLayoutPanel>(prozor, "tableIzvestaj").Visible, Is.True);
@@ -122,9 +122,9 @@ namespace Caffe_Kasa.Tests
             Polje<DateTimePicker>(prozor, "odD").Value = new DateTime(2026, 12, 10);
             Polje<DateTimePicker>(prozor, "doD").Value = new DateTime(2026, 12, 10);
             string strana = Stampaj(1, "prnReport", "Yes")[0];
-            Assert.That(strana, Does.Match(@"Sank\s+1,780\.00"));
-            Assert.That(strana, Does.Match(@"Kuhinja\s+500\.00"));
-            Assert.That(strana, Does.Match(@"Ukupno\s+2,280\.00"));
+            Assert.That(strana, Does.Match(@"Sank1,780\.00"));
+            Assert.That(strana, Does.Match(@"Kuhinja500\.00"));
+            Assert.That(strana, Does.Match(@"Ukupno2,280\.00"));
         }
 
         [Test]
@@ -134,10 +134,10 @@ namespace Caffe_Kasa.Tests
             Polje<DateTimePicker>(prozor, "artOdDatuma").Value = new DateTime(2026, 12, 10);
             Polje<DateTimePicker>(prozor, "artDoDatuma").Value = new DateTime(2026, 12, 10);
             string[] strane = Stampaj(3, "artPrn", "Yes");
-            Assert.That(strane[0], Does.Match(@"Kafa\s+5\.00\s+750\.00"));   // 6 prodato, 1 refundirano
-            Assert.That(strane[0], Does.Match(@"Ukupno\s+1,650\.00"));
-            Assert.That(strane[1], Does.Match(@"Kafa\s+2\.00\s+300\.00"));   // stornirano
-            Assert.That(strane[2], Does.Match(@"Sok\s+3\.00\s+330\.00"));    // nefiskalno
+            Assert.That(strane[0], Does.Match(@"Kafa5\.00750\.00"));   // 6 prodato, 1 refundirano
+            Assert.That(strane[0], Does.Match(@"Ukupno1,650\.00"));
+            Assert.That(strane[1], Does.Match(@"Kafa2\.00300\.00"));   // stornirano
+            Assert.That(strane[2], Does.Match(@"Sok3\.00330\.00"));    // nefiskalno
         }
     }
 }

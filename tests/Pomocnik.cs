@@ -83,7 +83,8 @@ namespace Caffe_Kasa.Tests
 
         public static string PdfFolder => Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
 
-        // Pokrece stampu i ceka da se na redu PDF pojavi ocekivani broj novih strana; vraca njihov tekst po redu.
+        // Pokrece stampu i ceka da se na redu PDF pojavi ocekivani broj novih strana; vraca njihov tekst po redu,
+        // bez razmaka u redu (pdftotext ih umece i unutar brojeva).
         public static string[] Stampano(int brojDokumenata, Action stampa)
         {
             Directory.CreateDirectory(PdfFolder);
@@ -102,7 +103,7 @@ namespace Caffe_Kasa.Tests
             return nove.Select(Tekst).ToArray();
         }
 
-        static string Tekst(string pdf) => Izlaz("pdftotext", "-layout \"" + pdf + "\" -");
+        static string Tekst(string pdf) => Regex.Replace(Izlaz("pdftotext", "-layout \"" + pdf + "\" -"), "[ \t]+", "");
 
         static string Izlaz(string program, string argumenti)
         {
