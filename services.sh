@@ -4,9 +4,11 @@
 set -e
 cd "$(dirname "$0")"
 
-if ! mysqladmin ping --silent 2>/dev/null; then
-  printf '[mysqld]\nlower_case_table_names=1\n' > /etc/mysql/mariadb.conf.d/90-caffe.cnf
+printf '[mysqld]\nlower_case_table_names=1\n' > /etc/mysql/mariadb.conf.d/90-caffe.cnf
+if ! mysqladmin ping --silent > /dev/null 2>&1; then
   service mariadb start < /dev/null >> /tmp/caffe-services.log 2>&1
+elif [ "$(mysql -N -e 'SELECT @@lower_case_table_names')" != 1 ]; then
+  service mariadb restart < /dev/null >> /tmp/caffe-services.log 2>&1
 fi
 mysql -e "CREATE DATABASE IF NOT EXISTS caffe CHARACTER SET utf8mb4;
   CREATE USER IF NOT EXISTS 'caffe'@'localhost' IDENTIFIED BY 'caffe'; GRANT ALL ON caffe.* TO 'caffe'@'localhost';"
