@@ -582,7 +582,8 @@ namespace Caffe_Kasa
                         double ov_d = 0;
                         try
                         {
-                            ov_d = GetMyClass.toDouble(tax_summary[GetMyClass.seek_element(tax_summary, reader2_1["nazivStope"].ToString()), 1]) - GetMyClass.toDouble(voucher_tax_summary[GetMyClass.seek_element(voucher_tax_summary, reader2_1["nazivStope"].ToString()), 1]);
+                            ov_d = GetMyClass.toDouble(tax_summary[GetMyClass.seek_element(tax_summary, reader2_1["nazivStope"].ToString()), 1]);
+                            ov_d -= GetMyClass.toDouble(voucher_tax_summary[GetMyClass.seek_element(voucher_tax_summary, reader2_1["nazivStope"].ToString()), 1]);
                         }
                         catch { }
 

@@ -56,6 +56,14 @@ namespace Caffe_Kasa.Tests
         }
 
         [Test]
+        public void Presek_stanja_bez_refundacije_zbirni_PDV_je_prodajni()
+        {
+            Sql("delete from racuni where transactionType = 1");
+            string strana = Stampaj(1, "_presekStanja", "Yes")[0];
+            Assert.That(strana, Does.Match(@"ZBIRNA[\s\S]*Stopa:A-20%133\.33"));
+        }
+
+        [Test]
         public void Presek_stanja_na_Ne_ne_stampa()
         {
             Stampaj(0, "_presekStanja", "No");
