@@ -67,11 +67,21 @@ namespace Caffe_Kasa.Tests
         public void Pogresna_sifra_javlja_i_ostaje_na_prijavi()
         {
             var dijalozi = Odgovori("OK");
+            Prijava("  ");      // prazno polje: nista
             Prijava("9999");
             Assert.That(dijalozi, Has.Count.EqualTo(1));
             Assert.That(dijalozi[0], Does.StartWith("Pogrešna šifra"));
             Assert.That(Polje<Panel>(prozor, "panelLogin").Visible, Is.True);
             Assert.That(Polje<TabControl>(prozor, "tabControl").Visible, Is.False);
+        }
+
+        [Test]
+        public void X_zatvara_prozor()
+        {
+            Prijava("1111");
+            Polje<Button>(prozor, "closeStolovi").PerformClick();
+            Assert.That(prozor.IsDisposed, Is.True);
+            Assert.That(myClass.__level, Is.EqualTo(0));
         }
     }
 }
