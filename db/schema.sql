@@ -60,7 +60,8 @@ CREATE TABLE stracuna_normativ (
 
 CREATE VIEW _stavke_racuna_roba AS
   SELECT stracuni.kolicina, stracuni.cena, artikli.roba, racuni.idMag, racuni.dayNumber, stracuni.isFiskal
-  FROM stracuni INNER JOIN racuni ON stracuni.idRacuna = racuni.id INNER JOIN artikli ON stracuni.idArt = artikli.id;
+  FROM stracuni INNER JOIN racuni ON stracuni.idRacuna = racuni.id INNER JOIN artikli ON stracuni.idArt = artikli.id
+  WHERE stracuni.storno = 0;
 
 -- open items of the tables (same columns as myClass._createTempTable, plus the day)
 CREATE TABLE tmp_racuni (

@@ -72,6 +72,7 @@ namespace Caffe_Kasa.Tests
         [Test]
         public void Dnevni_izvestaj_stampa_pa_KEP_upisuje_sume()
         {
+            Stavka(2, 3, 1, 150, storno: 1);   // fiskalna stornirana stavka: ne ulazi u promet KEP-a
             string strana = Stampaj(1, "_dnevni", "Yes")[0];
             Assert.That(strana, Does.Contain("DNEVNIIZVE"));
             Assert.That(strana, Does.Match(@"(?m)Gotovinsko.*:1,350\.00$"));   // sve kase, prodaja - refundacija
