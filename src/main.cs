@@ -122,7 +122,7 @@ namespace Caffe_Kasa
                 if (_unos.Length > 0)
                 {
                     conn.Open();
-                    string Query = "select * from _konobari where (sifra_kartice = @unos or sifra = @unos and omogucen = 1 and tip = 1)";
+                    string Query = "select * from _konobari where (sifra_kartice = @unos or sifra = @unos) and omogucen = 1 and tip = 1";
                     MySqlCommand cmd = new MySqlCommand(Query, conn);
                     cmd.Parameters.AddWithValue("@unos", _unos);
                     MySqlDataReader row = null;

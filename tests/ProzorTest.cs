@@ -66,11 +66,14 @@ namespace Caffe_Kasa.Tests
         [Test]
         public void Pogresna_sifra_javlja_i_ostaje_na_prijavi()
         {
-            var dijalozi = Odgovori("OK");
+            var dijalozi = Odgovori("OK", "OK");
             Prijava("  ");      // prazno polje: nista
             Prijava("9999");
-            Assert.That(dijalozi, Has.Count.EqualTo(1));
+            Sql("update _konobari set omogucen = 0");
+            Prijava("K-1111");  // kartica iskljucenog konobara
+            Assert.That(dijalozi, Has.Count.EqualTo(2));
             Assert.That(dijalozi[0], Does.StartWith("Pogrešna šifra"));
+            Assert.That(dijalozi[1], Does.StartWith("Pogrešna šifra"));
             Assert.That(Polje<Panel>(prozor, "panelLogin").Visible, Is.True);
             Assert.That(Polje<TabControl>(prozor, "tabControl").Visible, Is.False);
         }
