@@ -16,7 +16,7 @@ namespace Caffe_Kasa
         private void printPresekStanja(Object sender, PrintPageEventArgs ev)
         {
             myClass.stranaZaStampu(ev.Graphics);
-            Font printFont = new Font("Couriel New", 8);
+            Font printFont = new Font("Courier New", 8);
             SolidBrush myBrush = new SolidBrush(Color.Black);
 
             float pageWidth = 0;
@@ -233,7 +233,7 @@ namespace Caffe_Kasa
             using (MySqlConnection conn2 = new MySqlConnection(myClass.connStr))
             {
                 conn2.Open();
-                string query2 = "select label, sum(amount) as amount, rate, _datum  from tax_view  where  (invoiceType = 0 or invoiceType = 4) and transactionType = 0 and dayNumber = @dayNumber and idMag = @idMag and state = 1  and computer_id = @computer_id";
+                string query2 = "select label, sum(amount) as amount, rate, _datum  from tax_view  where  (invoiceType = 0 or invoiceType = 4) and transactionType = 0 and dayNumber = @dayNumber and idMag = @idMag and state = 1  and computer_id = @computer_id group by label";
 
                 MySqlCommand cmd2_1 = new MySqlCommand(query2, conn2);
                 cmd2_1.Parameters.AddWithValue("@dayNumber", myClass._dayNumber);
@@ -411,7 +411,7 @@ namespace Caffe_Kasa
             {
                 conn2.Open();
 
-                string query2 = "select label, sum(amount) as amount, rate, _datum  from tax_view  where  (invoiceType = 0 or invoiceType = 4) and transactionType = 1 and dayNumber = @dayNumber and idMag = @idMag and state = 1  and computer_id = @computer_id";
+                string query2 = "select label, sum(amount) as amount, rate, _datum  from tax_view  where  (invoiceType = 0 or invoiceType = 4) and transactionType = 1 and dayNumber = @dayNumber and idMag = @idMag and state = 1  and computer_id = @computer_id group by label";
 
                 MySqlCommand cmd2_1 = new MySqlCommand(query2, conn2);
                 cmd2_1.Parameters.AddWithValue("@dayNumber", myClass._dayNumber);

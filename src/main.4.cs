@@ -15,7 +15,7 @@ namespace Caffe_Kasa
 
         {
             myClass.stranaZaStampu(ev.Graphics);
-            Font printFont = new Font("Couriel New", 11f, FontStyle.Bold);
+            Font printFont = new Font("Courier New", 11f, FontStyle.Bold);
 
             int lm = ev.MarginBounds.Left;
             int tm = ev.MarginBounds.Top;
@@ -39,7 +39,7 @@ namespace Caffe_Kasa
             string odDatumaString = artOdDatuma.Text;
             string doDatumaString = artDoDatuma.Text;
 
-            printFont = new Font("Couriel New", 12f, FontStyle.Bold);
+            printFont = new Font("Courier New", 12f, FontStyle.Bold);
 
 
             StringFormat drawFormat = new StringFormat();
@@ -53,34 +53,34 @@ namespace Caffe_Kasa
 
 
             string odDatuma = string.Format("Sintetika za period od {0} do {1}", odDatumaString, doDatumaString);
-            ev.Graphics.DrawString(odDatuma, new Font("Couriel New", 12f, FontStyle.Bold), Brushes.Black, recGradska, drawFormat);
+            ev.Graphics.DrawString(odDatuma, new Font("Courier New", 12f, FontStyle.Bold), Brushes.Black, recGradska, drawFormat);
 
             yPos = yPos + termina;
             yPos = yPos + termina;
             yPos = yPos + termina;
-            printFont = new Font("Couriel New", 11f, FontStyle.Regular);
+            printFont = new Font("Courier New", 11f, FontStyle.Regular);
             yPos = yPos + termina;
 
             upitPonistiFriskalni = "Datum " + DateTime.Now.ToShortDateString() + "     Čas:" + DateTime.Now.ToString("HH:mm:ss");
-            ev.Graphics.DrawString(upitPonistiFriskalni, new Font("Couriel New", 11f, FontStyle.Regular), Brushes.Black, 5f, (float)yPos);
+            ev.Graphics.DrawString(upitPonistiFriskalni, new Font("Courier New", 11f, FontStyle.Regular), Brushes.Black, 5f, (float)yPos);
 
             yPos = yPos + termina;
             yPos = yPos + termina;
 
             upitPonistiFriskalni = "------------------------------------------------------------------";
-            ev.Graphics.DrawString(upitPonistiFriskalni, new Font("Couriel New", 8f, FontStyle.Bold), Brushes.Black, new PointF(1, yPos));
+            ev.Graphics.DrawString(upitPonistiFriskalni, new Font("Courier New", 8f, FontStyle.Bold), Brushes.Black, new PointF(1, yPos));
 
             yPos = yPos + termina;
 
-            ev.Graphics.DrawString("Naziv artikla", new Font("Couriel New", 8f, FontStyle.Regular), Brushes.Black, 3f, (float)yPos);
-            ev.Graphics.DrawString(string.Format("{0,51}", "Količina"), new Font("Couriel New", 8f, FontStyle.Regular), Brushes.Black, new PointF(3, yPos));
-            ev.Graphics.DrawString(string.Format("{0,71}", "Iznos"), new Font("Couriel New", 8f, FontStyle.Regular), Brushes.Black, new PointF(3, yPos));
+            ev.Graphics.DrawString("Naziv artikla", new Font("Courier New", 8f, FontStyle.Regular), Brushes.Black, 3f, (float)yPos);
+            ev.Graphics.DrawString(string.Format("{0,51}", "Količina"), new Font("Courier New", 8f, FontStyle.Regular), Brushes.Black, new PointF(3, yPos));
+            ev.Graphics.DrawString(string.Format("{0,71}", "Iznos"), new Font("Courier New", 8f, FontStyle.Regular), Brushes.Black, new PointF(3, yPos));
 
             yPos = yPos + termina;
 
             upitPonistiFriskalni = "------------------------------------------------------------------";
-            ev.Graphics.DrawString(upitPonistiFriskalni, new Font("Couriel New", 8f, FontStyle.Bold), Brushes.Black, new PointF(1, yPos));
-            ev.Graphics.DrawString(upitPonistiFriskalni, new Font("Couriel New", 8f, FontStyle.Bold), Brushes.Black, new PointF(1, yPos));
+            ev.Graphics.DrawString(upitPonistiFriskalni, new Font("Courier New", 8f, FontStyle.Bold), Brushes.Black, new PointF(1, yPos));
+            ev.Graphics.DrawString(upitPonistiFriskalni, new Font("Courier New", 8f, FontStyle.Bold), Brushes.Black, new PointF(1, yPos));
 
 
             upitPonistiFriskalni = " SELECT " +
@@ -119,9 +119,9 @@ namespace Caffe_Kasa
                     double iznosRacunaD = myReaderPonistiFinans.GetDouble(1);
                     double kolicinaD = myReaderPonistiFinans.GetDouble(0);
                     ukupnoIznosRacunaD = ukupnoIznosRacunaD + iznosRacunaD;
-                    ev.Graphics.DrawString(myReaderPonistiFinans["naziv"].ToString(), new Font("Couriel New", 8f, FontStyle.Regular), Brushes.Black, new PointF(3, yPos));
-                    ev.Graphics.DrawString(string.Format("{0,51}", kolicinaD.ToString("#,##0.00")), new Font("Couriel New", 8f, FontStyle.Regular), Brushes.Black, new PointF(3, yPos));
-                    ev.Graphics.DrawString(string.Format("{0,71}", iznosRacunaD.ToString("#,##0.00")), new Font("Couriel New", 8f, FontStyle.Regular), Brushes.Black, new PointF(3, yPos));
+                    ev.Graphics.DrawString(myReaderPonistiFinans["naziv"].ToString(), new Font("Courier New", 8f, FontStyle.Regular), Brushes.Black, new PointF(3, yPos));
+                    ev.Graphics.DrawString(string.Format("{0,51}", kolicinaD.ToString("#,##0.00")), new Font("Courier New", 8f, FontStyle.Regular), Brushes.Black, new PointF(3, yPos));
+                    ev.Graphics.DrawString(string.Format("{0,71}", iznosRacunaD.ToString("#,##0.00")), new Font("Courier New", 8f, FontStyle.Regular), Brushes.Black, new PointF(3, yPos));
 
 
                 }
@@ -132,20 +132,20 @@ namespace Caffe_Kasa
 
                 yPos = yPos + termina;
                 upitPonistiFriskalni = "------------------------------------------------------------------";
-                ev.Graphics.DrawString(upitPonistiFriskalni, new Font("Couriel New", 8f, FontStyle.Bold), Brushes.Black, new PointF(1, yPos));
+                ev.Graphics.DrawString(upitPonistiFriskalni, new Font("Courier New", 8f, FontStyle.Bold), Brushes.Black, new PointF(1, yPos));
 
                 yPos = yPos + termina;
 
-                ev.Graphics.DrawString("Ukupno", new Font("Couriel New", 8f, FontStyle.Regular), Brushes.Black, 3f, (float)yPos);
+                ev.Graphics.DrawString("Ukupno", new Font("Courier New", 8f, FontStyle.Regular), Brushes.Black, 3f, (float)yPos);
 
-                ev.Graphics.DrawString(string.Format("{0,71}", ukupnoIznosRacunaD.ToString("#,##0.00")), new Font("Couriel New", 8f, FontStyle.Regular), Brushes.Black, new PointF(3, yPos));
+                ev.Graphics.DrawString(string.Format("{0,71}", ukupnoIznosRacunaD.ToString("#,##0.00")), new Font("Courier New", 8f, FontStyle.Regular), Brushes.Black, new PointF(3, yPos));
 
             }
 
             yPos = yPos + termina;
 
             upitPonistiFriskalni = "------------------------------------------------------------------";
-            ev.Graphics.DrawString(upitPonistiFriskalni, new Font("Couriel New", 8f, FontStyle.Bold), Brushes.Black, new PointF(1, yPos));
+            ev.Graphics.DrawString(upitPonistiFriskalni, new Font("Courier New", 8f, FontStyle.Bold), Brushes.Black, new PointF(1, yPos));
 
             yPos = yPos + termina;
 
@@ -153,7 +153,7 @@ namespace Caffe_Kasa
             drawFormat.Alignment = StringAlignment.Center;
             drawFormat.LineAlignment = StringAlignment.Center;
             recGradska = new Rectangle(0, yPos, 300, 30);
-            ev.Graphics.DrawString(" * ovo nije fiskalni izveštaj *", new Font("Couriel New", 8f, FontStyle.Bold), Brushes.Black, recGradska, drawFormat);
+            ev.Graphics.DrawString(" * ovo nije fiskalni izveštaj *", new Font("Courier New", 8f, FontStyle.Bold), Brushes.Black, recGradska, drawFormat);
         }
 
         protected override void Dispose(bool disposing)

@@ -29,7 +29,7 @@ namespace Caffe_Kasa
         private void printNetoIzvestaj(PrintPageEventArgs ev, string[] naslov, string uslov, params MySqlParameter[] parametri)
         {
             myClass.stranaZaStampu(ev.Graphics);
-            Font printFont = new Font("Couriel New", 8);
+            Font printFont = new Font("Courier New", 8);
             SolidBrush myBrush = new SolidBrush(Color.Black);
             float pageWidth = myClass.paperSize == 80 ? 275 : 192;
             float top = 25;

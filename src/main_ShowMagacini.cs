@@ -31,7 +31,7 @@ namespace Caffe_Kasa
         private void pd_PrintProdajaArtikalaMagacini(object sender, PrintPageEventArgs ev)
         {
             myClass.stranaZaStampu(ev.Graphics);
-            Font printFont = new Font("Couriel New", 11, FontStyle.Bold);
+            Font printFont = new Font("Courier New", 11, FontStyle.Bold);
             int left = ev.MarginBounds.Left;
             int top = ev.MarginBounds.Top;
             int width = ev.MarginBounds.Width;
@@ -52,7 +52,7 @@ namespace Caffe_Kasa
 
             string odDatuma = odD.Text;
             string doDatuma = doD.Text;
-            printFont = new Font("Couriel New", 12, FontStyle.Bold);
+            printFont = new Font("Courier New", 12, FontStyle.Bold);
             StringFormat format = new StringFormat();
             format.Alignment = StringAlignment.Center;
             format.LineAlignment = StringAlignment.Center;
@@ -61,18 +61,18 @@ namespace Caffe_Kasa
             string _txt = String.Format("Prodaja artikala po magacinima - Sintetika za period od {0} do {1}", odDatuma, doDatuma);
 
 
-            ev.Graphics.DrawString(_txt, new Font("Couriel New", 12, FontStyle.Bold, GraphicsUnit.Point),
+            ev.Graphics.DrawString(_txt, new Font("Courier New", 12, FontStyle.Bold, GraphicsUnit.Point),
              Brushes.Black, rect, format);
 
             currentHeightStart += hInc;
             currentHeightStart += hInc;
             currentHeightStart += hInc;
-            printFont = new Font("Couriel New", 11, FontStyle.Regular);
+            printFont = new Font("Courier New", 11, FontStyle.Regular);
 
 
             currentHeightStart += hInc;
             string content = "Datum " + DateTime.Now.ToShortDateString() + "     Čas:" + DateTime.Now.ToString("HH:mm:ss");
-            ev.Graphics.DrawString(content, new Font("Couriel New", 11, FontStyle.Regular),
+            ev.Graphics.DrawString(content, new Font("Courier New", 11, FontStyle.Regular),
             new SolidBrush(Color.Black), 5, currentHeightStart);
 
             currentHeightStart += hInc;
@@ -80,16 +80,16 @@ namespace Caffe_Kasa
 
             currentHeightStart += hInc;
             content = "------------------------------------------------------------------";
-            ev.Graphics.DrawString(content, new Font("Couriel New", 8, FontStyle.Bold), new SolidBrush(Color.Black), 1, currentHeightStart);
+            ev.Graphics.DrawString(content, new Font("Courier New", 8, FontStyle.Bold), new SolidBrush(Color.Black), 1, currentHeightStart);
 
             currentHeightStart += hInc;
-            ev.Graphics.DrawString("Naziv artikla", new Font("Couriel New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
-            ev.Graphics.DrawString(String.Format("{0,71}", "Iznos"), new Font("Couriel New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
+            ev.Graphics.DrawString("Naziv artikla", new Font("Courier New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
+            ev.Graphics.DrawString(String.Format("{0,71}", "Iznos"), new Font("Courier New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
 
             currentHeightStart += hInc;
             content = "------------------------------------------------------------------";
-            ev.Graphics.DrawString(content, new Font("Couriel New", 8, FontStyle.Bold), new SolidBrush(Color.Black), 1, currentHeightStart);
-            ev.Graphics.DrawString(content, new Font("Couriel New", 8, FontStyle.Bold), new SolidBrush(Color.Black), 1, currentHeightStart);
+            ev.Graphics.DrawString(content, new Font("Courier New", 8, FontStyle.Bold), new SolidBrush(Color.Black), 1, currentHeightStart);
+            ev.Graphics.DrawString(content, new Font("Courier New", 8, FontStyle.Bold), new SolidBrush(Color.Black), 1, currentHeightStart);
 
 
 
@@ -112,9 +112,9 @@ namespace Caffe_Kasa
                     double iznos = rdr2.GetDouble(0);
                     _sumaIznos += iznos;
 
-                    ev.Graphics.DrawString(rdr2["naziv"].ToString(), new Font("Couriel New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
+                    ev.Graphics.DrawString(rdr2["naziv"].ToString(), new Font("Courier New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
 
-                    ev.Graphics.DrawString(String.Format("{0,71}", iznos.ToString("#,##0.00")), new Font("Couriel New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
+                    ev.Graphics.DrawString(String.Format("{0,71}", iznos.ToString("#,##0.00")), new Font("Courier New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
 
 
 
@@ -123,15 +123,15 @@ namespace Caffe_Kasa
 
                 currentHeightStart += hInc;
                 content = "------------------------------------------------------------------";
-                ev.Graphics.DrawString(content, new Font("Couriel New", 8, FontStyle.Bold), new SolidBrush(Color.Black), 1, currentHeightStart);
+                ev.Graphics.DrawString(content, new Font("Courier New", 8, FontStyle.Bold), new SolidBrush(Color.Black), 1, currentHeightStart);
 
                 currentHeightStart += hInc;
-                ev.Graphics.DrawString("Ukupno", new Font("Couriel New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
-                ev.Graphics.DrawString(String.Format("{0,71}", _sumaIznos.ToString("#,##0.00")), new Font("Couriel New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
+                ev.Graphics.DrawString("Ukupno", new Font("Courier New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
+                ev.Graphics.DrawString(String.Format("{0,71}", _sumaIznos.ToString("#,##0.00")), new Font("Courier New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
             }
             currentHeightStart += hInc;
             content = "------------------------------------------------------------------";
-            ev.Graphics.DrawString(content, new Font("Couriel New", 8, FontStyle.Bold), new SolidBrush(Color.Black), 1, currentHeightStart);
+            ev.Graphics.DrawString(content, new Font("Courier New", 8, FontStyle.Bold), new SolidBrush(Color.Black), 1, currentHeightStart);
 
             currentHeightStart += hInc;
             StringFormat _format = new StringFormat();
@@ -139,7 +139,7 @@ namespace Caffe_Kasa
             _format.LineAlignment = StringAlignment.Center;
 
             Rectangle _rect = new Rectangle(0, currentHeightStart, 300, 30);
-            ev.Graphics.DrawString(" * ovo nije fiskalni izveštaj *", new Font("Couriel New", 8, FontStyle.Bold, GraphicsUnit.Point),
+            ev.Graphics.DrawString(" * ovo nije fiskalni izveštaj *", new Font("Courier New", 8, FontStyle.Bold, GraphicsUnit.Point),
              Brushes.Black, _rect, _format);
 
         }
@@ -180,7 +180,7 @@ namespace Caffe_Kasa
         private void pd_PrintProdajaArtikalaperiod(object sender, PrintPageEventArgs ev)
         {
             myClass.stranaZaStampu(ev.Graphics);
-            Font printFont = new Font("Couriel New", 11, FontStyle.Bold);
+            Font printFont = new Font("Courier New", 11, FontStyle.Bold);
             int left = ev.MarginBounds.Left;
             int top = ev.MarginBounds.Top;
             int width = ev.MarginBounds.Width;
@@ -201,7 +201,7 @@ namespace Caffe_Kasa
 
             string odDatuma = artOdDatuma.Text;
             string doDatuma = artDoDatuma.Text;
-            printFont = new Font("Couriel New", 8, FontStyle.Bold);
+            printFont = new Font("Courier New", 8, FontStyle.Bold);
             StringFormat format = new StringFormat();
             format.Alignment = StringAlignment.Center;
             format.LineAlignment = StringAlignment.Center;
@@ -212,7 +212,7 @@ namespace Caffe_Kasa
 
             string _txt = String.Format("Prodaja artikala - Sintetika za period od {0} do {1}", odDatuma, doDatuma);
 
-            ev.Graphics.DrawString(_txt, new Font("Couriel New", 8, FontStyle.Bold, GraphicsUnit.Point),
+            ev.Graphics.DrawString(_txt, new Font("Courier New", 8, FontStyle.Bold, GraphicsUnit.Point),
              Brushes.Black, rect, format);
 
             odDatuma = odDatuma.Substring(6, 4) + odDatuma.Substring(3, 2) + odDatuma.Substring(0, 2);
@@ -221,12 +221,12 @@ namespace Caffe_Kasa
             currentHeightStart += hInc;
             currentHeightStart += hInc;
             currentHeightStart += hInc;
-            printFont = new Font("Couriel New", 8, FontStyle.Regular);
+            printFont = new Font("Courier New", 8, FontStyle.Regular);
 
 
             currentHeightStart += hInc;
             string content = "Datum " + DateTime.Now.ToShortDateString() + "     Čas:" + DateTime.Now.ToString("HH:mm:ss");
-            ev.Graphics.DrawString(content, new Font("Couriel New", 8, FontStyle.Regular),
+            ev.Graphics.DrawString(content, new Font("Courier New", 8, FontStyle.Regular),
             new SolidBrush(Color.Black), 5, currentHeightStart);
 
             currentHeightStart += hInc;
@@ -234,25 +234,25 @@ namespace Caffe_Kasa
 
             currentHeightStart += hInc;
             content = "------------------------------------------------------------------";
-            ev.Graphics.DrawString(content, new Font("Couriel New", 8, FontStyle.Bold), new SolidBrush(Color.Black), 1, currentHeightStart);
+            ev.Graphics.DrawString(content, new Font("Courier New", 8, FontStyle.Bold), new SolidBrush(Color.Black), 1, currentHeightStart);
 
             currentHeightStart += hInc;
-            ev.Graphics.DrawString("Naziv artikla", new Font("Couriel New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
+            ev.Graphics.DrawString("Naziv artikla", new Font("Courier New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
             if (myClass.paperSize == 80)
             {
-                ev.Graphics.DrawString(String.Format("{0,51}", "Količina"), new Font("Couriel New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
-                ev.Graphics.DrawString(String.Format("{0,81}", "Iznos"), new Font("Couriel New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
+                ev.Graphics.DrawString(String.Format("{0,51}", "Količina"), new Font("Courier New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
+                ev.Graphics.DrawString(String.Format("{0,81}", "Iznos"), new Font("Courier New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
             }
             else
             {
-                ev.Graphics.DrawString(String.Format("{0,35}", "Količina"), new Font("Couriel New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
-                ev.Graphics.DrawString(String.Format("{0,50}", "Iznos"), new Font("Couriel New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
+                ev.Graphics.DrawString(String.Format("{0,35}", "Količina"), new Font("Courier New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
+                ev.Graphics.DrawString(String.Format("{0,50}", "Iznos"), new Font("Courier New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
             }
 
             currentHeightStart += hInc;
             content = "------------------------------------------------------------------";
-            ev.Graphics.DrawString(content, new Font("Couriel New", 8, FontStyle.Bold), new SolidBrush(Color.Black), 1, currentHeightStart);
-            ev.Graphics.DrawString(content, new Font("Couriel New", 8, FontStyle.Bold), new SolidBrush(Color.Black), 1, currentHeightStart);
+            ev.Graphics.DrawString(content, new Font("Courier New", 8, FontStyle.Bold), new SolidBrush(Color.Black), 1, currentHeightStart);
+            ev.Graphics.DrawString(content, new Font("Courier New", 8, FontStyle.Bold), new SolidBrush(Color.Black), 1, currentHeightStart);
 
 
 
@@ -281,16 +281,16 @@ namespace Caffe_Kasa
                     ukupno = prijavljeno * cena;
                     _sumaIznos += ukupno;
 
-                    ev.Graphics.DrawString(rdr2["naziv"].ToString(), new Font("Couriel New", 7, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
+                    ev.Graphics.DrawString(rdr2["naziv"].ToString(), new Font("Courier New", 7, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
                     if (myClass.paperSize == 80)
                     {
-                        ev.Graphics.DrawString(String.Format("{0,61}", prijavljeno.ToString("#,##0.00")), new Font("Couriel New", 7, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
-                        ev.Graphics.DrawString(String.Format("{0,90}", ukupno.ToString("#,##0.00")), new Font("Couriel New", 7, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
+                        ev.Graphics.DrawString(String.Format("{0,61}", prijavljeno.ToString("#,##0.00")), new Font("Courier New", 7, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
+                        ev.Graphics.DrawString(String.Format("{0,90}", ukupno.ToString("#,##0.00")), new Font("Courier New", 7, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
                     }
                     else
                     {
-                        ev.Graphics.DrawString(String.Format("{0,35}", prijavljeno.ToString("#,##0.00")), new Font("Couriel New", 7, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
-                        ev.Graphics.DrawString(String.Format("{0,50}", ukupno.ToString("#,##0.00")), new Font("Couriel New", 7, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
+                        ev.Graphics.DrawString(String.Format("{0,35}", prijavljeno.ToString("#,##0.00")), new Font("Courier New", 7, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
+                        ev.Graphics.DrawString(String.Format("{0,50}", ukupno.ToString("#,##0.00")), new Font("Courier New", 7, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
 
                     }
 
@@ -299,22 +299,22 @@ namespace Caffe_Kasa
 
                 currentHeightStart += hInc;
                 content = "------------------------------------------------------------------";
-                ev.Graphics.DrawString(content, new Font("Couriel New", 8, FontStyle.Bold), new SolidBrush(Color.Black), 1, currentHeightStart);
+                ev.Graphics.DrawString(content, new Font("Courier New", 8, FontStyle.Bold), new SolidBrush(Color.Black), 1, currentHeightStart);
 
                 currentHeightStart += hInc;
-                ev.Graphics.DrawString("Ukupno", new Font("Couriel New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
+                ev.Graphics.DrawString("Ukupno", new Font("Courier New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
                 if (myClass.paperSize == 80)
                 {
-                    ev.Graphics.DrawString(String.Format("{0,71}", _sumaIznos.ToString("#,##0.00")), new Font("Couriel New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
+                    ev.Graphics.DrawString(String.Format("{0,71}", _sumaIznos.ToString("#,##0.00")), new Font("Courier New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
                 }
                 else
                 {
-                    ev.Graphics.DrawString(String.Format("{0,50}", _sumaIznos.ToString("#,##0.00")), new Font("Couriel New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
+                    ev.Graphics.DrawString(String.Format("{0,50}", _sumaIznos.ToString("#,##0.00")), new Font("Courier New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
                 }
             }
             currentHeightStart += hInc;
             content = "------------------------------------------------------------------";
-            ev.Graphics.DrawString(content, new Font("Couriel New", 8, FontStyle.Bold), new SolidBrush(Color.Black), 1, currentHeightStart);
+            ev.Graphics.DrawString(content, new Font("Courier New", 8, FontStyle.Bold), new SolidBrush(Color.Black), 1, currentHeightStart);
 
             currentHeightStart += hInc;
             StringFormat _format = new StringFormat();
@@ -322,7 +322,7 @@ namespace Caffe_Kasa
             _format.LineAlignment = StringAlignment.Center;
 
             Rectangle _rect = new Rectangle(0, currentHeightStart, 300, 30);
-            ev.Graphics.DrawString(" * ovo nije fiskalni izveštaj *", new Font("Couriel New", 8, FontStyle.Bold, GraphicsUnit.Point),
+            ev.Graphics.DrawString(" * ovo nije fiskalni izveštaj *", new Font("Courier New", 8, FontStyle.Bold, GraphicsUnit.Point),
              Brushes.Black, _rect, _format);
 
         }
@@ -350,7 +350,7 @@ namespace Caffe_Kasa
         private void pd_PrintProdajaArtikalaperiodStorno(object sender, PrintPageEventArgs ev)
         {
             myClass.stranaZaStampu(ev.Graphics);
-            Font printFont = new Font("Couriel New", 11, FontStyle.Bold);
+            Font printFont = new Font("Courier New", 11, FontStyle.Bold);
             int left = ev.MarginBounds.Left;
             int top = ev.MarginBounds.Top;
             int width = ev.MarginBounds.Width;
@@ -371,7 +371,7 @@ namespace Caffe_Kasa
 
             string odDatuma = artOdDatuma.Text;
             string doDatuma = artDoDatuma.Text;
-            printFont = new Font("Couriel New", 12, FontStyle.Bold);
+            printFont = new Font("Courier New", 12, FontStyle.Bold);
             StringFormat format = new StringFormat();
             format.Alignment = StringAlignment.Center;
             format.LineAlignment = StringAlignment.Center;
@@ -380,18 +380,18 @@ namespace Caffe_Kasa
             string _txt = String.Format("Prodaja STORNIRANIH artikala - Sintetika za period od {0} do {1}", odDatuma, doDatuma);
 
 
-            ev.Graphics.DrawString(_txt, new Font("Couriel New", 12, FontStyle.Bold, GraphicsUnit.Point),
+            ev.Graphics.DrawString(_txt, new Font("Courier New", 12, FontStyle.Bold, GraphicsUnit.Point),
              Brushes.Black, rect, format);
 
             currentHeightStart += hInc;
             currentHeightStart += hInc;
             currentHeightStart += hInc;
-            printFont = new Font("Couriel New", 11, FontStyle.Regular);
+            printFont = new Font("Courier New", 11, FontStyle.Regular);
 
 
             currentHeightStart += hInc;
             string content = "Datum " + DateTime.Now.ToShortDateString() + "     Čas:" + DateTime.Now.ToString("HH:mm:ss");
-            ev.Graphics.DrawString(content, new Font("Couriel New", 11, FontStyle.Regular),
+            ev.Graphics.DrawString(content, new Font("Courier New", 11, FontStyle.Regular),
             new SolidBrush(Color.Black), 5, currentHeightStart);
 
             currentHeightStart += hInc;
@@ -399,16 +399,16 @@ namespace Caffe_Kasa
 
             currentHeightStart += hInc;
             content = "------------------------------------------------------------------";
-            ev.Graphics.DrawString(content, new Font("Couriel New", 8, FontStyle.Bold), new SolidBrush(Color.Black), 1, currentHeightStart);
+            ev.Graphics.DrawString(content, new Font("Courier New", 8, FontStyle.Bold), new SolidBrush(Color.Black), 1, currentHeightStart);
 
             currentHeightStart += hInc;
-            ev.Graphics.DrawString("Naziv artikla", new Font("Couriel New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
-            ev.Graphics.DrawString(String.Format("{0,51}", "Količina"), new Font("Couriel New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
-            ev.Graphics.DrawString(String.Format("{0,71}", "Iznos"), new Font("Couriel New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
+            ev.Graphics.DrawString("Naziv artikla", new Font("Courier New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
+            ev.Graphics.DrawString(String.Format("{0,51}", "Količina"), new Font("Courier New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
+            ev.Graphics.DrawString(String.Format("{0,71}", "Iznos"), new Font("Courier New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
             currentHeightStart += hInc;
             content = "------------------------------------------------------------------";
-            ev.Graphics.DrawString(content, new Font("Couriel New", 8, FontStyle.Bold), new SolidBrush(Color.Black), 1, currentHeightStart);
-            ev.Graphics.DrawString(content, new Font("Couriel New", 8, FontStyle.Bold), new SolidBrush(Color.Black), 1, currentHeightStart);
+            ev.Graphics.DrawString(content, new Font("Courier New", 8, FontStyle.Bold), new SolidBrush(Color.Black), 1, currentHeightStart);
+            ev.Graphics.DrawString(content, new Font("Courier New", 8, FontStyle.Bold), new SolidBrush(Color.Black), 1, currentHeightStart);
 
 
 
@@ -432,10 +432,10 @@ namespace Caffe_Kasa
                     double kolicina = rdr2.GetDouble(0);
                     _sumaIznos += iznos;
 
-                    ev.Graphics.DrawString(rdr2["naziv"].ToString(), new Font("Couriel New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
-                    ev.Graphics.DrawString(String.Format("{0,51}", kolicina.ToString("#,##0.00")), new Font("Couriel New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
+                    ev.Graphics.DrawString(rdr2["naziv"].ToString(), new Font("Courier New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
+                    ev.Graphics.DrawString(String.Format("{0,51}", kolicina.ToString("#,##0.00")), new Font("Courier New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
 
-                    ev.Graphics.DrawString(String.Format("{0,71}", iznos.ToString("#,##0.00")), new Font("Couriel New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
+                    ev.Graphics.DrawString(String.Format("{0,71}", iznos.ToString("#,##0.00")), new Font("Courier New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
 
 
 
@@ -444,15 +444,15 @@ namespace Caffe_Kasa
 
                 currentHeightStart += hInc;
                 content = "------------------------------------------------------------------";
-                ev.Graphics.DrawString(content, new Font("Couriel New", 8, FontStyle.Bold), new SolidBrush(Color.Black), 1, currentHeightStart);
+                ev.Graphics.DrawString(content, new Font("Courier New", 8, FontStyle.Bold), new SolidBrush(Color.Black), 1, currentHeightStart);
 
                 currentHeightStart += hInc;
-                ev.Graphics.DrawString("Ukupno", new Font("Couriel New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
-                ev.Graphics.DrawString(String.Format("{0,71}", _sumaIznos.ToString("#,##0.00")), new Font("Couriel New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
+                ev.Graphics.DrawString("Ukupno", new Font("Courier New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
+                ev.Graphics.DrawString(String.Format("{0,71}", _sumaIznos.ToString("#,##0.00")), new Font("Courier New", 8, FontStyle.Regular), new SolidBrush(Color.Black), 3, currentHeightStart);
             }
             currentHeightStart += hInc;
             content = "------------------------------------------------------------------";
-            ev.Graphics.DrawString(content, new Font("Couriel New", 8, FontStyle.Bold), new SolidBrush(Color.Black), 1, currentHeightStart);
+            ev.Graphics.DrawString(content, new Font("Courier New", 8, FontStyle.Bold), new SolidBrush(Color.Black), 1, currentHeightStart);
 
             currentHeightStart += hInc;
             StringFormat _format = new StringFormat();
@@ -460,7 +460,7 @@ namespace Caffe_Kasa
             _format.LineAlignment = StringAlignment.Center;
 
             Rectangle _rect = new Rectangle(0, currentHeightStart, 300, 30);
-            ev.Graphics.DrawString(" * ovo nije fiskalni izveštaj *", new Font("Couriel New", 8, FontStyle.Bold, GraphicsUnit.Point),
+            ev.Graphics.DrawString(" * ovo nije fiskalni izveštaj *", new Font("Courier New", 8, FontStyle.Bold, GraphicsUnit.Point),
              Brushes.Black, _rect, _format);
 
         }

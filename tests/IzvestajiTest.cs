@@ -46,12 +46,14 @@ namespace Caffe_Kasa.Tests
         [Test]
         public void Presek_stanja_stampa_promet_ove_kase()
         {
+            Sql("insert into taxItems (id_racuna, categoryType, label, amount, rate, categoryName) values (1, 0, 'E', 10, 10, 'PDV'), (3, 0, 'E', 4, 10, 'PDV')");
             string strana = Stampaj(1, "_presekStanja", "Yes")[0];
             Assert.That(strana, Does.Contain("PRESEKSTANJA"));
             Assert.That(strana, Does.Match(@"(?m)Gotovinsko.*:500\.00$"));   // prodaja kase 1, bez kase 2
             Assert.That(strana, Does.Match(@"(?m)Gotovinsko.*:150\.00$"));   // refundacija
             Assert.That(strana, Does.Match(@"(?m)Gotovinsko.*:350\.00$"));   // zbirno
-            Assert.That(strana, Does.Match(@"Stopa:A-20%108\.33"));
+            // PDV po stopi: prodaja, refundacija, zbirno
+            Assert.That(strana, Does.Match(@"Stopa:A-20%133\.33\s+Stopa:E-10%10\.00[\s\S]*Stopa:A-20%25\.00\s+Stopa:E-10%4\.00[\s\S]*Stopa:A-20%108\.33\s+Stopa:E-10%6\.00"));
             Assert.That(strana, Does.Not.Contain("1,000.00"));
         }
 
@@ -134,6 +136,7 @@ namespace Caffe_Kasa.Tests
             Assert.That(strana, Does.Match(@"Sank1,780\.00"));
             Assert.That(strana, Does.Match(@"Kuhinja500\.00"));
             Assert.That(strana, Does.Match(@"Ukupno2,280\.00"));
+            Assert.That(DesnaIvica(Strane[0], "2,280.00"), Is.EqualTo(DesnaIvica(Strane[0], "Iznos")).Within(0.5));   // kolona iznosa
         }
 
         [Test]

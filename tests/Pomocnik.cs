@@ -81,6 +81,8 @@ namespace Caffe_Kasa.Tests
             return tekstovi;
         }
 
+        public static string[] Strane = new string[0];   // PDF fajlovi poslednje stampe
+
         public static string PdfFolder => Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
 
         // Pokrece stampu i ceka da se na redu PDF pojavi ocekivani broj novih strana; vraca njihov tekst po redu,
@@ -100,12 +102,17 @@ namespace Caffe_Kasa.Tests
             } while ((nove.Length < brojDokumenata || brojDokumenata == 0) && sat.Elapsed.TotalSeconds < (brojDokumenata == 0 ? 3 : 60));
             Assert.That(nove.Length, Is.EqualTo(brojDokumenata), "broj odstampanih dokumenata");
             Thread.Sleep(500);
+            Strane = nove;
             return nove.Select(Tekst).ToArray();
         }
 
         static string Tekst(string pdf) => Regex.Replace(Izlaz("pdftotext", "-layout \"" + pdf + "\" -"), "[ \t]+", "");
 
-        static string Izlaz(string program, string argumenti)
+        // desna ivica reci na strani (pdftotext -bbox): kolone poravnate razmacima zavrsavaju se na istom mestu
+        public static double DesnaIvica(string pdf, string rec) => double.Parse(Regex.Match(Izlaz("pdftotext", "-bbox \"" + pdf + "\" -"),
+            "xMax=\"([0-9.]+)\"[^>]*>" + Regex.Escape(rec) + "<").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
+
+        public static string Izlaz(string program, string argumenti)
         {
             Process p = Process.Start(new ProcessStartInfo(program, argumenti) { RedirectStandardOutput = true, UseShellExecute = false });
             string tekst = p.StandardOutput.ReadToEnd();
