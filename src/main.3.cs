@@ -116,7 +116,8 @@ namespace Caffe_Kasa
                     }
                     catch
                     {
-
+                        MessageBoxAdv.Show("Pogrešan broj izveštaja", naslov, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        return;
                     }
 
                     double roba = GetMyClass.toDouble(robaUkupno.Text);
