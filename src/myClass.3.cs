@@ -18,7 +18,7 @@ namespace Caffe_Kasa
             string[] lines = new string[9999];
             lines = Regex.Split(journal, "\r\n");
             
-            Font drawFont = new Font("Couriel New", 8);
+            Font drawFont = new Font("Courier New", 8);
             SolidBrush drawBrush = new SolidBrush(Color.Black);
             float paperWidth = 0;
             if (paperSize == 80)
@@ -178,7 +178,7 @@ namespace Caffe_Kasa
                     {
                         drawRect = new RectangleF(horizOffset, verticalOffset, 83, lineHeight);
                         ev.Graphics.DrawString(temp_1[0], drawFont, drawBrush, drawRect, drawFormatRight);
-                        drawRect = new RectangleF(horizOffset, verticalOffset, 125, lineHeight);
+                        drawRect = new RectangleF(horizOffset, verticalOffset, 145, lineHeight);
                         ev.Graphics.DrawString(temp_1[1], drawFont, drawBrush, drawRect, drawFormatRight);
                     }
                     drawRect = new RectangleF(horizOffset, verticalOffset, paperWidth, lineHeight);

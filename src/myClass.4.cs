@@ -16,9 +16,9 @@ namespace Caffe_Kasa
 				// String split into an array by line feed character. 
 			strTextArray = Regex.Split(journal, "\r\n");
 				// Various fonts to use.
-			Font printFont = new Font("Couriel New", 9);
+			Font printFont = new Font("Courier New", 9);
 			SolidBrush fontBrush = new SolidBrush(Color.Black);
-			Font smallBoldfont = new Font("Couriel New", 8);
+			Font smallBoldfont = new Font("Courier New", 8);
 
 			// Declare variables.
 			float lineWidth;
@@ -175,7 +175,7 @@ namespace Caffe_Kasa
 					{
 						rect1 = new RectangleF(leftMargin, topMargin, lineWidth-109, lineHeight);
 						ev.Graphics.DrawString(headerArray[0], printFont, fontBrush, rect1, streetFormat);
-						rect1 = new RectangleF(leftMargin, topMargin, lineWidth-67, lineHeight);
+						rect1 = new RectangleF(leftMargin, topMargin, lineWidth-47, lineHeight);
 						ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, streetFormat);
 					}
 					rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
@@ -392,6 +392,7 @@ namespace Caffe_Kasa
 			Image ex1 = (Bitmap)qrCodeImage.Clone();
 			if(paperSize==80)
 			{
+				ev.Graphics.DrawImage(ex1, 42, topMargin + 15, 200, 200);
 				ordinalNumber++;
 				topMargin += 210;
 				rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);

@@ -30,9 +30,9 @@ namespace Caffe_Kasa
             nizNaziv = Regex.Split(journal, "\r\n");
 
 
-            var font1 = new Font("Couriel New", 8);
+            var font1 = new Font("Courier New", 8);
             var brush = new SolidBrush(Color.Black);
-            Font printFont = new Font("Couriel New", 8);
+            Font printFont = new Font("Courier New", 8);
 
             float gap = 15.0f;
             float width = 0;
@@ -248,7 +248,7 @@ namespace Caffe_Kasa
                         drawRect = new RectangleF(leftMargin, topMargin, 83, gap);
                         ev.Graphics.DrawString(_stranaNaziva[0], font1, brush, drawRect, rightDirect);
 
-                        drawRect = new RectangleF(leftMargin, topMargin, 125, gap);
+                        drawRect = new RectangleF(leftMargin, topMargin, 145, gap);
                         ev.Graphics.DrawString(_stranaNaziva[1], font1, brush, drawRect, rightDirect);
                     }
 

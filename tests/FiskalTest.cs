@@ -66,6 +66,7 @@ namespace Caffe_Kasa.Tests
             string racun = Stampano(1, () => kasa.printFiskal("1", "5", "1", 0, 500, 0, 0, 0, 0, 500, 10, 0, tipRacuna))[0];
             Assert.That(racun, Does.Contain("83,33").And.Contain(Sql("select invoiceNumber from racuni where id = 10")));
             Assert.That(Sql("select count(*) from taxItems"), Is.EqualTo("0"));
+            Assert.That(Izlaz("pdfimages", "-list \"" + Strane[0] + "\""), Does.Match(@"image\s+\d{3,}\s"));   // QR kod za proveru
         }
 
         [Test]
