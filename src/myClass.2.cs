@@ -24,7 +24,7 @@ namespace Caffe_Kasa
             string[] retVal = new string[2];
             retVal[0] = "1";
 
-            if (_sum != _Cash + _Card + _Check + _Wire_Transfer + _Mobile_Money)
+            if (Math.Round(_sum - (_Cash + _Card + _Check + _Wire_Transfer + _Mobile_Money), 2) != 0)
             {
                 retVal[0] = "0";
                 MessageBoxAdv.Show("Nedovoljno novca u načinima plaćanja za zatvaranje računa!", "CaffeX22", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -51,7 +51,7 @@ namespace Caffe_Kasa
                 Invoice invoice1 = new Invoice();    //fiskalizacija
                 invoice1.cashier = imeKonobara(idKonobara);
                 invoice1.invoiceType = _invoiceType;
-                invoice1.transactionType = 0;
+                invoice1.transactionType = transactionType;
 
                 if (_id_pp > 0) invoice1.buyerId = seekPibPP(_id_pp.ToString());
 
@@ -75,7 +75,7 @@ namespace Caffe_Kasa
                 List<Invoice.Item> Items = invoice_item(idMagacina, brojStola, idKonobara, subTable);
                 invoice1.items = Items;
 
-                string json = Regex.Unescape(System.Text.Json.JsonSerializer.Serialize(invoice1));
+                string json = System.Text.Json.JsonSerializer.Serialize(invoice1, new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.Create(System.Text.Unicode.UnicodeRanges.All) });
 
                 sendPIN();
                 bool checkInvoiceResult = false;
@@ -84,6 +84,7 @@ namespace Caffe_Kasa
 
                 try { if (returnPost.sdcDateTime != null) checkInvoiceResult = true; }
                 catch { }
+                if (!checkInvoiceResult) retVal[0] = "0";
 
                 if (checkInvoiceResult)
                 {
@@ -159,7 +160,7 @@ namespace Caffe_Kasa
                                 double taxRate = val.rate;
                                 string categoryName = val.categoryName;
 
-                                query += string.Format("; Insert into taxItems (id_racuna, categoryType, label, amount, rate, categoryName) values (@idRacuna, @categoryType{0}, @label{0}, @amount{0}, @rate{0}, @categoryName{0}); ", taxIndex);
+                                query += string.Format("; Insert into taxItems (id_racuna, categoryType, label, amount, rate, categoryName) values (@idRacuna, @categoryType{0}, @label{0}, @amount{0}, @rate{0}, @categoryName{0})", taxIndex);
                                 cmd8.Parameters.AddWithValue("@categoryType" + taxIndex, categoryType);
                                 cmd8.Parameters.AddWithValue("@label" + taxIndex, categoryTypeLabel);
                                 cmd8.Parameters.AddWithValue("@amount" + taxIndex, taxBaseAmount);

@@ -231,7 +231,7 @@ namespace Caffe_Kasa
                     stop = stop.ToSerbianCyrilic();
                     double _kol = Math.Round(toDouble(rdr["_kolicina"].ToString()), 3);
 
-                    stop = "A";
+                    if (stop.Length == 0) stop = "A";
                     z.Add(new Invoice.Item
                     {
                         name = rdr["naziv"].ToString(), 

@@ -30,7 +30,7 @@ namespace Caffe_Kasa
         public bool printFiskal(string idKonobara, string brojStola, string idMagacina, double subTable, double _Cash, double _Card, double _Check, double _Wire_Transfer, double _Mobile_Money, double _sum, double __idRacunaF, int _id_pp = 0, int _invoiceType = 0, int transactionType = 0)
         {
             bool result = true;
-            if (_sum != _Cash + _Card + _Check + _Wire_Transfer + _Mobile_Money)
+            if (Math.Round(_sum - (_Cash + _Card + _Check + _Wire_Transfer + _Mobile_Money), 2) != 0)
             {
                 result = false;
                 Syncfusion.Windows.Forms.MessageBoxAdv.Show("Nedovoljno novca u načinima plaćanja za zatvaranje računa!", "CaffeX22", MessageBoxButtons.OK, MessageBoxIcon.Hand);
@@ -58,7 +58,7 @@ namespace Caffe_Kasa
                 invoice.cashier = imeKonobara(idKonobara);
                 if (training == 1) _invoiceType = 3;
                 invoice.invoiceType = _invoiceType;
-                invoice.transactionType = 0;
+                invoice.transactionType = transactionType;
                 if (_id_pp > 0) invoice.buyerId = seekPibPP(_id_pp.ToString());
 
                 double _Cash2 = _Cash;
@@ -106,14 +106,14 @@ namespace Caffe_Kasa
                 invItems = invoice_item(idMagacina, brojStola, idKonobara, subTable);
                 invoice.items = invItems;
                 /***  SERIJALIZACIJA U JSON FORMAT  ***/
-                string json = System.Text.Json.JsonSerializer.Serialize(invoice, (System.Text.Json.JsonSerializerOptions)null);
-                json = System.Text.RegularExpressions.Regex.Unescape(json);
+                string json = System.Text.Json.JsonSerializer.Serialize(invoice, new System.Text.Json.JsonSerializerOptions { Encoder = JavaScriptEncoder.Create(UnicodeRanges.All) });
                 /***  SLANJE PODATAKA NA FISKALNU KASU  ***/
                 sendPIN();
                 bool zaKasu3 = false;
                 /***  SLANJE API.JSON  ***/
                 dynamic invoiceResponse = sendDataToSrvPOST(json, path_api);
                 try { if (invoiceResponse.sdcDateTime != null) { zaKasu3 = true; } } catch { }
+                result = zaKasu3;
                 if (zaKasu3)
                 {
                     string datum = invoiceResponse.sdcDateTime;
@@ -150,7 +150,7 @@ namespace Caffe_Kasa
                         string sdcDate = datum.Substring(0, 4) + datum.Substring(5, 2) + datum.Substring(8, 2);
 
                         //UPIT ZA RAČUN
-                        string queryString = "update racuni set  ukupno = @ukupno, _Cash=@cash, _Card=@card, _Check=@check, _Wire_Transfer=@wireTransfer, _Mobile_Money=@mobileMoney, _Voucher=0, _Other=0, state = 1, _datum=@datum, sdcDateTime=@sdcDateTime, invoiceType=@invoiceType, transactionType=@invoiceType, invoiceNumber=@invoiceNumber, idPP = @idPP where id = @idRacuna";
+                        string queryString = "update racuni set  ukupno = @ukupno, _Cash=@cash, _Card=@card, _Check=@check, _Wire_Transfer=@wireTransfer, _Mobile_Money=@mobileMoney, _Voucher=0, _Other=0, state = 1, _datum=@datum, sdcDateTime=@sdcDateTime, invoiceType=@invoiceType, transactionType=@transactionType, invoiceNumber=@invoiceNumber, idPP = @idPP where id = @idRacuna";
                         List<MySqlParameter> taxParameters = new List<MySqlParameter>();
                         int n = 0;
                         /***  UPIT ZA STAVKU RAČUNA  ***/
@@ -162,7 +162,7 @@ namespace Caffe_Kasa
                                 double amount = taxItem.amount;
                                 double rate = taxItem.rate;
                                 string categoryName = taxItem.categoryName;
-                                queryString += string.Format("; Insert into taxItems (id_racuna, categoryType, label, amount, rate, categoryName) values (@idRacuna, @categoryType{0}, @label{0}, @amount{0}, @rate{0}, @categoryName{0}); ", n);
+                                queryString += string.Format("; Insert into taxItems (id_racuna, categoryType, label, amount, rate, categoryName) values (@idRacuna, @categoryType{0}, @label{0}, @amount{0}, @rate{0}, @categoryName{0})", n);
                                 taxParameters.Add(new MySqlParameter("@categoryType" + n, (object)categoryType));
                                 taxParameters.Add(new MySqlParameter("@label" + n, (object)label));
                                 taxParameters.Add(new MySqlParameter("@amount" + n, (object)amount));
@@ -181,6 +181,7 @@ namespace Caffe_Kasa
                         command.Parameters.AddWithValue("@datum", sdcDate);
                         command.Parameters.AddWithValue("@sdcDateTime", datum);
                         command.Parameters.AddWithValue("@invoiceType", _invoiceType);
+                        command.Parameters.AddWithValue("@transactionType", transactionType);
                         command.Parameters.AddWithValue("@invoiceNumber", invoiceReference);
                         command.Parameters.AddWithValue("@idPP", _id_pp);
                         command.Parameters.AddWithValue("@idRacuna", __idRacunaF);

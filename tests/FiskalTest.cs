@@ -1,3 +1,5 @@
+using System;
+using System.Text.RegularExpressions;
 using NUnit.Framework;
 using static Caffe_Kasa.Tests.Pomocnik;
 
@@ -22,19 +24,21 @@ namespace Caffe_Kasa.Tests
         // sto 5 konobara 1 u magacinu 1: Kafa 2 x 150 (sa normativom mleka iz magacina 2) i Sok 1 x 200, racun 10
         void Sto()
         {
-            Sql("insert into racuni (id, datum, dayNumber, idMag, computer_id, state) values (10, now(), 7, 1, 'kasa1', 0)");
+            Sql("replace into racuni (id, datum, dayNumber, idMag, computer_id, state) values (10, now(), 7, 1, 'kasa1', 0)");
             Sql("insert into tmp_racuni (id, naziv, kolicina, cena, ukupno, idArt, idKonobara, brojStola, idMagacina, _order, _skinutiSa, dayNumber) values " +
                 "(21, 'Kafa', 2, 150, 300, 1, 1, 5, 1, 3, 1, 7), (22, 'Sok', 1, 200, 200, 3, 1, 5, 1, 3, 1, 7)");
             Stavka(10, 1, 2, 150, isFiskal: 0, tmpId: 21);
             Stavka(10, 3, 1, 200, isFiskal: 0, tmpId: 22);
             Sql("insert into stracuna_normativ (tmpID, idArt, idMag, kolicina) values (21, 9, 2, 0.4)");
-            Sql("insert into zalihe (idArt, idMag, ulaz) values (1, 1, 100)");
+            Sql("replace into zalihe (idArt, idMag, ulaz) values (1, 1, 100)");
         }
 
         [Test]
         public void printFiskal_prodaja_fiskalizuje_cuva_stampa_i_racuna_zalihe()
         {
             Sto();
+            Sql("update artikli set idStope = 2 where id = 3");                 // Sok po stopi E
+            Sql("update tmp_racuni set naziv = 'Kafa \"Domaca\"' where id = 21");   // navodnici u nazivu
             bool uspeh = false;
             string racun = Stampano(1, () => uspeh = kasa.printFiskal("1", "5", "1", 0, 400, 100, 0, 0, 0, 500, 10, 3))[0];
 
@@ -43,11 +47,12 @@ namespace Caffe_Kasa.Tests
                 Is.EqualTo("1|500|400|100|3|0|1|1"));
             string broj = Sql("select invoiceNumber from racuni where id = 10");
             Assert.That(broj, Does.Match(@"^AB12CD34-AB12CD34-\d+$"));
-            Assert.That(Sql("select concat_ws('|', label, amount, rate) from taxItems where id_racuna = 10"), Is.EqualTo("A|83.33|20"));
+            Assert.That(Sql("select group_concat(concat_ws('|', label, amount, rate) order by label) from taxItems where id_racuna = 10"), Is.EqualTo("А|50|20,Е|18.18|10"));   // oznake cirilicom
 
             Assert.That(racun, Does.Contain("10:100000002"));   // ID kupca sa prefiksom iz seekPibPP
-            Assert.That(racun, Does.Match(@"Kafa\(A\)\s*150,002300,00"));
-            Assert.That(racun, Does.Contain("83,33").And.Contain(broj));
+            Assert.That(racun, Does.Match(@"Kafa""Domaca""\(А\)\s*150,002300,00"));
+            Assert.That(racun, Does.Match(@"Sok\(Е\)"));
+            Assert.That(racun, Does.Contain("68,18").And.Contain(broj));
 
             Assert.That(Sql("select count(*) from stracuni where isFiskal = 0"), Is.EqualTo("0"));
             Assert.That(Sql("select isFiskal from stracuna_normativ"), Is.EqualTo("1"));
@@ -78,6 +83,16 @@ namespace Caffe_Kasa.Tests
             Assert.That(poruke[0], Does.StartWith("Nedovoljno novca"));
             Assert.That(Sql("select concat_ws('|', state, invoiceNumber is null) from racuni where id = 10"), Is.EqualTo("0|1"));
             Assert.That(Sql("select count(*) from tmp_racuni"), Is.EqualTo("2"));
+
+            // L-PFR ne odgovara: ni racun ni faktura ne zatvaraju sto
+            myClass.path_api = "http://127.0.0.1:8739/api/v3/invoices";
+            poruke = Odgovori("OK", "OK");
+            Assert.That(kasa.printFiskal("1", "5", "1", 0, 500, 0, 0, 0, 0, 500, 10), Is.False);
+            Assert.That(kasa.printFaktura("1", "5", "1", 0, 0, 0, 0, 500, 0, 500, 10, 3)[0], Is.EqualTo("0"));
+            Assert.That(poruke, Has.Count.EqualTo(2));
+            Assert.That(Sql("select concat_ws('|', state, invoiceNumber is null) from racuni where id = 10"), Is.EqualTo("0|1"));
+            Assert.That(Sql("select count(*) from tmp_racuni"), Is.EqualTo("2"));
+            Assert.That(Sql("select count(*) from stracuni where isFiskal = 1"), Is.EqualTo("0"));
         }
 
         [Test]
@@ -89,6 +104,14 @@ namespace Caffe_Kasa.Tests
             Assert.That(rezultat[1], Is.EqualTo(Sql("select invoiceNumber from racuni where id = 10")).And.Match(@"^AB12CD34-AB12CD34-\d+$"));
             Assert.That(Sql("select concat_ws('|', state, _Wire_Transfer, idPP) from racuni where id = 10"), Is.EqualTo("1|500|3"));
             Assert.That(Sql("select count(*) from tmp_racuni"), Is.EqualTo("0"));
+
+            // refundacija: L-PFR je potpisuje kao refundaciju (brojac ПР) i racun je cuva
+            Func<int> refundacija = () => { Sto(); return int.Parse(Regex.Match(Stampano(1, () => kasa.printFiskal("1", "5", "1", 0, 500, 0, 0, 0, 0, 500, 10, 0, 0, 1))[0], @"(\d+)/\d+ПР").Groups[1].Value); };
+            int prva = refundacija();
+            Assert.That(Sql("select transactionType from racuni where id = 10"), Is.EqualTo("1"));
+            Sto();
+            kasa.printFaktura("1", "5", "1", 0, 0, 0, 0, 500, 0, 500, 10, 3, 0, 1);
+            Assert.That(refundacija(), Is.EqualTo(prva + 2));
         }
 
         [Test]

@@ -68,11 +68,12 @@ namespace Caffe_Kasa.Tests
             {
                 foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
                 {
-                    Control[] nadjeno = f.Controls.Find(red.Count > 0 ? red.Peek() : "", false);
-                    if (nadjeno.Length == 0 || !f.Visible) continue;
-                    tekstovi.Add(f.Controls.Find("text", false)[0].Text);
+                    // dugme po imenu (MessageBoxAdv) ili po natpisu (MessageBox, bez imena i bez polja "text")
+                    Button nadjeno = f.Controls.OfType<Button>().FirstOrDefault(b => red.Count > 0 && (b.Name == red.Peek() || b.Name == "" && b.Text == red.Peek()));
+                    if (nadjeno == null || !f.Visible) continue;
+                    tekstovi.Add(f.Controls.ContainsKey("text") ? f.Controls["text"].Text : "");
                     red.Dequeue();
-                    ((Button)nadjeno[0]).PerformClick();
+                    nadjeno.PerformClick();
                     if (red.Count == 0) tajmer.Stop();
                     return;
                 }
