@@ -72,11 +72,12 @@ namespace Caffe_Kasa
         public string toStr(double num)
         {
             string ret = "0";
-            double fractional = num - Math.Truncate(num);
+            num = Math.Round(num, 2);
+            double fractional = Math.Round(num - Math.Truncate(num), 2);
             ret = (num - fractional).ToString();
             if (fractional != 0)
             {
-                ret = ret + "," + fractional.ToString().Substring(2);
+                ret = ret + "," + Math.Abs(fractional).ToString().Substring(2);
             }
             else
             {

@@ -688,7 +688,7 @@ namespace Caffe_Kasa
             double iznos_poreza = 0;
             double proc_pom = 0;
 
-            proc_pom = Math.Round(100 * porez_proc / (100 + porez_proc) / 100, 4);
+            proc_pom = 100 * porez_proc / (100 + porez_proc) / 100;
             iznos_poreza = Math.Round(System.Convert.ToDouble(ukupno * proc_pom), 2);
 
             return iznos_poreza;
@@ -728,7 +728,7 @@ namespace Caffe_Kasa
             int leftPadding = (width - s.Length) / 2;
             int rightPadding = width - s.Length - leftPadding;
 
-            return s + new string(' ', rightPadding);
+            return s + new string(' ', leftPadding + rightPadding);
         }
 
 
@@ -855,8 +855,11 @@ namespace Caffe_Kasa
                 {
                     command4.Parameters.AddWithValue("@tmpId" + p, nizTmpId[p]);
                 }
-                Reader4 = command4.ExecuteReader();
-                Reader4.Close();
+                if (nizTmpId_counter > 0)
+                {
+                    Reader4 = command4.ExecuteReader();
+                    Reader4.Close();
+                }
 
 
                 command4 = new MySqlCommand(strSQL_delTMP, conn1);
@@ -871,7 +874,7 @@ namespace Caffe_Kasa
 
                 string[,] nizArtId = new string[999, 3];
                 int broj = 0;
-                for (int i = 0; i <= nizTmpId_counter; i++)
+                for (int i = 0; i < nizTmpId_counter; i++)
                 {
                     putTmpId = nizTmpId[i];
                     try
@@ -910,7 +913,7 @@ namespace Caffe_Kasa
                 }
 
                 int i_inx = 0;
-                while (i_inx <= broj)
+                while (i_inx < broj)
                 {
                     try
                     {
