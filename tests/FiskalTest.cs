@@ -39,6 +39,7 @@ namespace Caffe_Kasa.Tests
             Sto();
             Sql("update artikli set idStope = 2 where id = 3");                 // Sok po stopi E
             Sql("update tmp_racuni set naziv = 'Kafa \"Domaca\"' where id = 21");   // navodnici u nazivu
+            Odgovori("OK");   // greska L-PFR-a, ako je bude
             bool uspeh = false;
             string racun = Stampano(1, () => uspeh = kasa.printFiskal("1", "5", "1", 0, 400, 100, 0, 0, 0, 500, 10, 3))[0];
 
@@ -99,6 +100,8 @@ namespace Caffe_Kasa.Tests
         public void printFaktura_vraca_broj_racuna_kupcu()
         {
             Sto();
+            Sql("update tmp_racuni set naziv = 'Sok \"Next\"' where id = 22");   // navodnici u nazivu
+            Odgovori("OK");   // greska L-PFR-a, ako je bude
             string[] rezultat = kasa.printFaktura("1", "5", "1", 0, 0, 0, 0, 500, 0, 500, 10, 3);
             Assert.That(rezultat[0], Is.EqualTo("1"));
             Assert.That(rezultat[1], Is.EqualTo(Sql("select invoiceNumber from racuni where id = 10")).And.Match(@"^AB12CD34-AB12CD34-\d+$"));

@@ -27,8 +27,11 @@ namespace Caffe_Kasa.Tests
             }
         }
 
+        static System.Windows.Forms.Timer cekac;   // tajmer poslednjeg Odgovori; Ocisti ga zaustavlja pred svaki test
+
         public static void Ocisti()
         {
+            cekac?.Stop();
             new myClass().getDBParam();
             foreach (string t in new[] { "_konobari", "racuni", "taxItems", "stracuni", "stracuna_normativ", "tmp_racuni", "artikli", "poreskestope", "magacini", "kep", "pp_view", "zalihe", "json_error" })
                 Sql("delete from " + t);
@@ -64,6 +67,7 @@ namespace Caffe_Kasa.Tests
             List<string> tekstovi = new List<string>();
             Queue<string> red = new Queue<string>(dugmad);
             System.Windows.Forms.Timer tajmer = new System.Windows.Forms.Timer { Interval = 100 };
+            cekac = tajmer;
             tajmer.Tick += (s, e) =>
             {
                 foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
