@@ -62,7 +62,7 @@ namespace Caffe_Kasa
             yPos = yPos + termina;
 
             upitPonistiFriskalni = "Datum " + DateTime.Now.ToShortDateString() + "     Čas:" + DateTime.Now.ToString("HH:mm:ss");
-            ev.Graphics.DrawString(upitPonistiFriskalni, new Font("Courier New", 11f, FontStyle.Regular), Brushes.Black, 5f, (float)yPos);
+            ev.Graphics.DrawString(upitPonistiFriskalni, new Font("Courier New", 11f, FontStyle.Regular), Brushes.Black, 5f, yPos);
 
             yPos = yPos + termina;
             yPos = yPos + termina;
@@ -72,7 +72,7 @@ namespace Caffe_Kasa
 
             yPos = yPos + termina;
 
-            ev.Graphics.DrawString("Naziv artikla", new Font("Courier New", 8f, FontStyle.Regular), Brushes.Black, 3f, (float)yPos);
+            ev.Graphics.DrawString("Naziv artikla", new Font("Courier New", 8f, FontStyle.Regular), Brushes.Black, 3f, yPos);
             ev.Graphics.DrawString(string.Format("{0,51}", "Količina"), new Font("Courier New", 8f, FontStyle.Regular), Brushes.Black, new PointF(3, yPos));
             ev.Graphics.DrawString(string.Format("{0,71}", "Iznos"), new Font("Courier New", 8f, FontStyle.Regular), Brushes.Black, new PointF(3, yPos));
 
@@ -136,7 +136,7 @@ namespace Caffe_Kasa
 
                 yPos = yPos + termina;
 
-                ev.Graphics.DrawString("Ukupno", new Font("Courier New", 8f, FontStyle.Regular), Brushes.Black, 3f, (float)yPos);
+                ev.Graphics.DrawString("Ukupno", new Font("Courier New", 8f, FontStyle.Regular), Brushes.Black, 3f, yPos);
 
                 ev.Graphics.DrawString(string.Format("{0,71}", ukupnoIznosRacunaD.ToString("#,##0.00")), new Font("Courier New", 8f, FontStyle.Regular), Brushes.Black, new PointF(3, yPos));
 

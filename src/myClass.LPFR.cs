@@ -689,7 +689,7 @@ namespace Caffe_Kasa
             double proc_pom = 0;
 
             proc_pom = 100 * porez_proc / (100 + porez_proc) / 100;
-            iznos_poreza = Math.Round(System.Convert.ToDouble(ukupno * proc_pom), 2);
+            iznos_poreza = Math.Round(ukupno * proc_pom, 2);
 
             return iznos_poreza;
         }

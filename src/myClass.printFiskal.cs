@@ -163,11 +163,11 @@ namespace Caffe_Kasa
                                 double rate = taxItem.rate;
                                 string categoryName = taxItem.categoryName;
                                 queryString += string.Format("; Insert into taxItems (id_racuna, categoryType, label, amount, rate, categoryName) values (@idRacuna, @categoryType{0}, @label{0}, @amount{0}, @rate{0}, @categoryName{0})", n);
-                                taxParameters.Add(new MySqlParameter("@categoryType" + n, (object)categoryType));
-                                taxParameters.Add(new MySqlParameter("@label" + n, (object)label));
-                                taxParameters.Add(new MySqlParameter("@amount" + n, (object)amount));
-                                taxParameters.Add(new MySqlParameter("@rate" + n, (object)rate));
-                                taxParameters.Add(new MySqlParameter("@categoryName" + n, (object)categoryName));
+                                taxParameters.Add(new MySqlParameter("@categoryType" + n, categoryType));
+                                taxParameters.Add(new MySqlParameter("@label" + n, label));
+                                taxParameters.Add(new MySqlParameter("@amount" + n, amount));
+                                taxParameters.Add(new MySqlParameter("@rate" + n, rate));
+                                taxParameters.Add(new MySqlParameter("@categoryName" + n, categoryName));
                                 n++;
                             }
 
