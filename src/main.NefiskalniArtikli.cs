@@ -34,7 +34,7 @@ namespace Caffe_Kasa
 
             int yPos = 15;
             yPos = yPos + 28;
-            int termina = 18;
+            int razmak = 18;
 
             string odDatumaString = artOdDatuma.Text;
             string doDatumaString = artDoDatuma.Text;
@@ -45,45 +45,45 @@ namespace Caffe_Kasa
             StringFormat drawFormat = new StringFormat();
             drawFormat.Alignment = StringAlignment.Center;
             drawFormat.LineAlignment = StringAlignment.Center;
-            Rectangle recGradska = new Rectangle(0, yPos, 280, 65);
+            Rectangle okvir = new Rectangle(0, yPos, 280, 65);
 
 
 
-            String upitPonistiFriskalni;
+            String tekst;
 
 
-            string odDatuma = string.Format("Sintetika za period od {0} do {1}", odDatumaString, doDatumaString);
-            ev.Graphics.DrawString(odDatuma, new Font("Courier New", 12f, FontStyle.Bold), Brushes.Black, recGradska, drawFormat);
+            string naslov = string.Format("Sintetika za period od {0} do {1}", odDatumaString, doDatumaString);
+            ev.Graphics.DrawString(naslov, new Font("Courier New", 12f, FontStyle.Bold), Brushes.Black, okvir, drawFormat);
 
-            yPos = yPos + termina;
-            yPos = yPos + termina;
-            yPos = yPos + termina;
+            yPos = yPos + razmak;
+            yPos = yPos + razmak;
+            yPos = yPos + razmak;
             printFont = new Font("Courier New", 11f, FontStyle.Regular);
-            yPos = yPos + termina;
+            yPos = yPos + razmak;
 
-            upitPonistiFriskalni = "Datum " + DateTime.Now.ToShortDateString() + "     Čas:" + DateTime.Now.ToString("HH:mm:ss");
-            ev.Graphics.DrawString(upitPonistiFriskalni, new Font("Courier New", 11f, FontStyle.Regular), Brushes.Black, 5f, yPos);
+            tekst = "Datum " + DateTime.Now.ToShortDateString() + "     Čas:" + DateTime.Now.ToString("HH:mm:ss");
+            ev.Graphics.DrawString(tekst, new Font("Courier New", 11f, FontStyle.Regular), Brushes.Black, 5f, yPos);
 
-            yPos = yPos + termina;
-            yPos = yPos + termina;
+            yPos = yPos + razmak;
+            yPos = yPos + razmak;
 
-            upitPonistiFriskalni = "------------------------------------------------------------------";
-            ev.Graphics.DrawString(upitPonistiFriskalni, new Font("Courier New", 8f, FontStyle.Bold), Brushes.Black, new PointF(1, yPos));
+            tekst = "------------------------------------------------------------------";
+            ev.Graphics.DrawString(tekst, new Font("Courier New", 8f, FontStyle.Bold), Brushes.Black, new PointF(1, yPos));
 
-            yPos = yPos + termina;
+            yPos = yPos + razmak;
 
             ev.Graphics.DrawString("Naziv artikla", new Font("Courier New", 8f, FontStyle.Regular), Brushes.Black, 3f, yPos);
             ev.Graphics.DrawString(string.Format("{0,51}", "Količina"), new Font("Courier New", 8f, FontStyle.Regular), Brushes.Black, new PointF(3, yPos));
             ev.Graphics.DrawString(string.Format("{0,71}", "Iznos"), new Font("Courier New", 8f, FontStyle.Regular), Brushes.Black, new PointF(3, yPos));
 
-            yPos = yPos + termina;
+            yPos = yPos + razmak;
 
-            upitPonistiFriskalni = "------------------------------------------------------------------";
-            ev.Graphics.DrawString(upitPonistiFriskalni, new Font("Courier New", 8f, FontStyle.Bold), Brushes.Black, new PointF(1, yPos));
-            ev.Graphics.DrawString(upitPonistiFriskalni, new Font("Courier New", 8f, FontStyle.Bold), Brushes.Black, new PointF(1, yPos));
+            tekst = "------------------------------------------------------------------";
+            ev.Graphics.DrawString(tekst, new Font("Courier New", 8f, FontStyle.Bold), Brushes.Black, new PointF(1, yPos));
+            ev.Graphics.DrawString(tekst, new Font("Courier New", 8f, FontStyle.Bold), Brushes.Black, new PointF(1, yPos));
 
 
-            upitPonistiFriskalni = " SELECT " +
+            tekst = " SELECT " +
                                                  "sum(" + "stracuni.kolicina) as kolicina," +
                                                  "Sum(" + "stracuni.kolicina * stracuni.cena) AS ukupno, " +
                                                  "stracuni.storno ," + "stracuni._skinutiSa," + "racuni.datum," + "stracuni.naziv, " +
@@ -108,18 +108,18 @@ namespace Caffe_Kasa
                 konekcija.Open();
 
 
-                MySqlCommand cmdPonistiFinans = new MySqlCommand(upitPonistiFriskalni, konekcija);
-                cmdPonistiFinans.Parameters.AddWithValue("@odDatuma", odDatumaString);
-                cmdPonistiFinans.Parameters.AddWithValue("@doDatuma", doDatumaString);
-                MySqlDataReader myReaderPonistiFinans = cmdPonistiFinans.ExecuteReader();
+                MySqlCommand cmdNefiskalni = new MySqlCommand(tekst, konekcija);
+                cmdNefiskalni.Parameters.AddWithValue("@odDatuma", odDatumaString);
+                cmdNefiskalni.Parameters.AddWithValue("@doDatuma", doDatumaString);
+                MySqlDataReader readerNefiskalni = cmdNefiskalni.ExecuteReader();
                 double ukupnoIznosRacunaD = 0.0;
-                while (myReaderPonistiFinans.Read())
+                while (readerNefiskalni.Read())
                 {
-                    yPos = yPos + termina;
-                    double iznosRacunaD = myReaderPonistiFinans.GetDouble(1);
-                    double kolicinaD = myReaderPonistiFinans.GetDouble(0);
+                    yPos = yPos + razmak;
+                    double iznosRacunaD = readerNefiskalni.GetDouble(1);
+                    double kolicinaD = readerNefiskalni.GetDouble(0);
                     ukupnoIznosRacunaD = ukupnoIznosRacunaD + iznosRacunaD;
-                    ev.Graphics.DrawString(myReaderPonistiFinans["naziv"].ToString(), new Font("Courier New", 8f, FontStyle.Regular), Brushes.Black, new PointF(3, yPos));
+                    ev.Graphics.DrawString(readerNefiskalni["naziv"].ToString(), new Font("Courier New", 8f, FontStyle.Regular), Brushes.Black, new PointF(3, yPos));
                     ev.Graphics.DrawString(string.Format("{0,51}", kolicinaD.ToString("#,##0.00")), new Font("Courier New", 8f, FontStyle.Regular), Brushes.Black, new PointF(3, yPos));
                     ev.Graphics.DrawString(string.Format("{0,71}", iznosRacunaD.ToString("#,##0.00")), new Font("Courier New", 8f, FontStyle.Regular), Brushes.Black, new PointF(3, yPos));
 
@@ -128,13 +128,13 @@ namespace Caffe_Kasa
 
 
 
-                myReaderPonistiFinans.Close();
+                readerNefiskalni.Close();
 
-                yPos = yPos + termina;
-                upitPonistiFriskalni = "------------------------------------------------------------------";
-                ev.Graphics.DrawString(upitPonistiFriskalni, new Font("Courier New", 8f, FontStyle.Bold), Brushes.Black, new PointF(1, yPos));
+                yPos = yPos + razmak;
+                tekst = "------------------------------------------------------------------";
+                ev.Graphics.DrawString(tekst, new Font("Courier New", 8f, FontStyle.Bold), Brushes.Black, new PointF(1, yPos));
 
-                yPos = yPos + termina;
+                yPos = yPos + razmak;
 
                 ev.Graphics.DrawString("Ukupno", new Font("Courier New", 8f, FontStyle.Regular), Brushes.Black, 3f, yPos);
 
@@ -142,18 +142,18 @@ namespace Caffe_Kasa
 
             }
 
-            yPos = yPos + termina;
+            yPos = yPos + razmak;
 
-            upitPonistiFriskalni = "------------------------------------------------------------------";
-            ev.Graphics.DrawString(upitPonistiFriskalni, new Font("Courier New", 8f, FontStyle.Bold), Brushes.Black, new PointF(1, yPos));
+            tekst = "------------------------------------------------------------------";
+            ev.Graphics.DrawString(tekst, new Font("Courier New", 8f, FontStyle.Bold), Brushes.Black, new PointF(1, yPos));
 
-            yPos = yPos + termina;
+            yPos = yPos + razmak;
 
             drawFormat = new StringFormat();
             drawFormat.Alignment = StringAlignment.Center;
             drawFormat.LineAlignment = StringAlignment.Center;
-            recGradska = new Rectangle(0, yPos, 300, 30);
-            ev.Graphics.DrawString(" * ovo nije fiskalni izveštaj *", new Font("Courier New", 8f, FontStyle.Bold), Brushes.Black, recGradska, drawFormat);
+            okvir = new Rectangle(0, yPos, 300, 30);
+            ev.Graphics.DrawString(" * ovo nije fiskalni izveštaj *", new Font("Courier New", 8f, FontStyle.Bold), Brushes.Black, okvir, drawFormat);
         }
 
         protected override void Dispose(bool disposing)

@@ -122,7 +122,7 @@ namespace Caffe_Kasa
             ev.Graphics.DrawString("Specifikacija prodaje", printFont, myBrush, r, StrFormat);
 
             double[] payment = new double[7];
-            double[] voucher_payment = new double[7];
+            double[] storno_payment = new double[7];
 
             payment[0] = 0;
             payment[1] = 0;
@@ -132,15 +132,15 @@ namespace Caffe_Kasa
             payment[5] = 0;
             payment[6] = 0;
 
-            voucher_payment[0] = 0;
-            voucher_payment[1] = 0;
-            voucher_payment[2] = 0;
-            voucher_payment[3] = 0;
-            voucher_payment[4] = 0;
-            voucher_payment[5] = 0;
-            voucher_payment[6] = 0;
+            storno_payment[0] = 0;
+            storno_payment[1] = 0;
+            storno_payment[2] = 0;
+            storno_payment[3] = 0;
+            storno_payment[4] = 0;
+            storno_payment[5] = 0;
+            storno_payment[6] = 0;
 
-            double voucher_total = 0;
+            double storno_total = 0;
             double total = 0;
 
             string _datum = DateTime.Now.ToString("dd.MM.yyyy");
@@ -227,7 +227,7 @@ namespace Caffe_Kasa
             ev.Graphics.DrawString("Specifikacija izlaznog PDV-a", printFont, myBrush, r, StrFormat);
 
             string[,] tax_summary = new string[30, 3];
-            string[,] voucher_tax_summary = new string[30, 3];
+            string[,] storno_tax_summary = new string[30, 3];
 
 
             using (MySqlConnection conn2 = new MySqlConnection(myClass.connStr))
@@ -311,15 +311,15 @@ namespace Caffe_Kasa
                 ev.Graphics.DrawString(GetMyClass.centeredString("=", myClass.paperSize / 2, '='), printFont, myBrush, r, StrFormat);
             }
 
-            voucher_payment = new double[7];
+            storno_payment = new double[7];
 
-            voucher_payment[0] = 0;
-            voucher_payment[1] = 0;
-            voucher_payment[2] = 0;
-            voucher_payment[3] = 0;
-            voucher_payment[4] = 0;
-            voucher_payment[5] = 0;
-            voucher_payment[6] = 0;
+            storno_payment[0] = 0;
+            storno_payment[1] = 0;
+            storno_payment[2] = 0;
+            storno_payment[3] = 0;
+            storno_payment[4] = 0;
+            storno_payment[5] = 0;
+            storno_payment[6] = 0;
 
 
             top = top + 15;
@@ -345,13 +345,13 @@ namespace Caffe_Kasa
 
                 try
                 {
-                    voucher_payment[0] = GetMyClass.toDouble(reader2["_Other"].ToString());
-                    voucher_payment[1] = GetMyClass.toDouble(reader2["_Cash"].ToString());
-                    voucher_payment[2] = GetMyClass.toDouble(reader2["_Card"].ToString());
-                    voucher_payment[3] = GetMyClass.toDouble(reader2["_Check"].ToString());
-                    voucher_payment[4] = GetMyClass.toDouble(reader2["_Wire_Transfer"].ToString());
-                    voucher_payment[5] = GetMyClass.toDouble(reader2["_Voucher"].ToString());
-                    voucher_payment[6] = GetMyClass.toDouble(reader2["_Mobile_Money"].ToString());
+                    storno_payment[0] = GetMyClass.toDouble(reader2["_Other"].ToString());
+                    storno_payment[1] = GetMyClass.toDouble(reader2["_Cash"].ToString());
+                    storno_payment[2] = GetMyClass.toDouble(reader2["_Card"].ToString());
+                    storno_payment[3] = GetMyClass.toDouble(reader2["_Check"].ToString());
+                    storno_payment[4] = GetMyClass.toDouble(reader2["_Wire_Transfer"].ToString());
+                    storno_payment[5] = GetMyClass.toDouble(reader2["_Voucher"].ToString());
+                    storno_payment[6] = GetMyClass.toDouble(reader2["_Mobile_Money"].ToString());
                 }
                 catch { }
 
@@ -364,43 +364,43 @@ namespace Caffe_Kasa
 
             r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
             ev.Graphics.DrawString("Ostali načini plaćanja: ", printFont, myBrush, r, ls_left);
-            ev.Graphics.DrawString(voucher_payment[0].ToString("N2"), printFont, myBrush, r, ls_right);
+            ev.Graphics.DrawString(storno_payment[0].ToString("N2"), printFont, myBrush, r, ls_right);
 
             top = top + 15;
 
             r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
             ev.Graphics.DrawString("Gotovinsko plaćanje: ", printFont, myBrush, r, ls_left);
-            ev.Graphics.DrawString(voucher_payment[1].ToString("N2"), printFont, myBrush, r, ls_right);
+            ev.Graphics.DrawString(storno_payment[1].ToString("N2"), printFont, myBrush, r, ls_right);
 
             top = top + 15;
 
             r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
             ev.Graphics.DrawString("Kartica: ", printFont, myBrush, r, ls_left);
-            ev.Graphics.DrawString(voucher_payment[2].ToString("N2"), printFont, myBrush, r, ls_right);
+            ev.Graphics.DrawString(storno_payment[2].ToString("N2"), printFont, myBrush, r, ls_right);
 
             top = top + 15;
 
             r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
             ev.Graphics.DrawString("Ček: ", printFont, myBrush, r, ls_left);
-            ev.Graphics.DrawString(voucher_payment[3].ToString("N2"), printFont, myBrush, r, ls_right);
+            ev.Graphics.DrawString(storno_payment[3].ToString("N2"), printFont, myBrush, r, ls_right);
 
             top = top + 15;
 
             r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
             ev.Graphics.DrawString("Virmansko plaćanje: ", printFont, myBrush, r, ls_left);
-            ev.Graphics.DrawString(voucher_payment[4].ToString("N2"), printFont, myBrush, r, ls_right);
+            ev.Graphics.DrawString(storno_payment[4].ToString("N2"), printFont, myBrush, r, ls_right);
 
             top = top + 15;
 
             r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
             ev.Graphics.DrawString("Vaučera: ", printFont, myBrush, r, ls_left);
-            ev.Graphics.DrawString(voucher_payment[5].ToString("N2"), printFont, myBrush, r, ls_right);
+            ev.Graphics.DrawString(storno_payment[5].ToString("N2"), printFont, myBrush, r, ls_right);
 
             top = top + 15;
 
             r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
             ev.Graphics.DrawString("Mob. transfer: ", printFont, myBrush, r, ls_left);
-            ev.Graphics.DrawString(voucher_payment[6].ToString("N2"), printFont, myBrush, r, ls_right);
+            ev.Graphics.DrawString(storno_payment[6].ToString("N2"), printFont, myBrush, r, ls_right);
 
             top = top + 15;
             r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
@@ -428,9 +428,9 @@ namespace Caffe_Kasa
                 {
                     try
                     {
-                        voucher_tax_summary[tvs, 0] = reader2_1["label"].ToString();
-                        voucher_tax_summary[tvs, 1] = reader2_1["amount"].ToString();
-                        voucher_tax_summary[tvs, 2] = reader2_1["rate"].ToString();
+                        storno_tax_summary[tvs, 0] = reader2_1["label"].ToString();
+                        storno_tax_summary[tvs, 1] = reader2_1["amount"].ToString();
+                        storno_tax_summary[tvs, 2] = reader2_1["rate"].ToString();
                         tvs++;
                     }
                     catch { }
@@ -462,7 +462,7 @@ namespace Caffe_Kasa
                         double tvs_d = 0;
                         try
                         {
-                            tvs_d = GetMyClass.toDouble(voucher_tax_summary[GetMyClass.seek_element(voucher_tax_summary, reader2_1["nazivStope"].ToString()), 1]);
+                            tvs_d = GetMyClass.toDouble(storno_tax_summary[GetMyClass.seek_element(storno_tax_summary, reader2_1["nazivStope"].ToString()), 1]);
                         }
                         catch { }
 
@@ -514,43 +514,43 @@ namespace Caffe_Kasa
 
             r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
             ev.Graphics.DrawString("Ostali načini plaćanja: ", printFont, myBrush, r, ls_left);
-            ev.Graphics.DrawString((payment[0] - voucher_payment[0]).ToString("N2"), printFont, myBrush, r, ls_right);
+            ev.Graphics.DrawString((payment[0] - storno_payment[0]).ToString("N2"), printFont, myBrush, r, ls_right);
 
             top = top + 15;
 
             r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
             ev.Graphics.DrawString("Gotovinsko plaćanje: ", printFont, myBrush, r, ls_left);
-            ev.Graphics.DrawString((payment[1] - voucher_payment[1]).ToString("N2"), printFont, myBrush, r, ls_right);
+            ev.Graphics.DrawString((payment[1] - storno_payment[1]).ToString("N2"), printFont, myBrush, r, ls_right);
 
             top = top + 15;
 
             r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
             ev.Graphics.DrawString("Kartica: ", printFont, myBrush, r, ls_left);
-            ev.Graphics.DrawString((payment[2] - voucher_payment[2]).ToString("N2"), printFont, myBrush, r, ls_right);
+            ev.Graphics.DrawString((payment[2] - storno_payment[2]).ToString("N2"), printFont, myBrush, r, ls_right);
 
             top = top + 15;
 
             r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
             ev.Graphics.DrawString("Ček: ", printFont, myBrush, r, ls_left);
-            ev.Graphics.DrawString((payment[3] - voucher_payment[3]).ToString("N2"), printFont, myBrush, r, ls_right);
+            ev.Graphics.DrawString((payment[3] - storno_payment[3]).ToString("N2"), printFont, myBrush, r, ls_right);
 
             top = top + 15;
 
             r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
             ev.Graphics.DrawString("Virmansko plaćanje: ", printFont, myBrush, r, ls_left);
-            ev.Graphics.DrawString((payment[4] - voucher_payment[4]).ToString("N2"), printFont, myBrush, r, ls_right);
+            ev.Graphics.DrawString((payment[4] - storno_payment[4]).ToString("N2"), printFont, myBrush, r, ls_right);
 
             top = top + 15;
 
             r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
             ev.Graphics.DrawString("Vaučera: ", printFont, myBrush, r, ls_left);
-            ev.Graphics.DrawString((payment[5] - voucher_payment[5]).ToString("N2"), printFont, myBrush, r, ls_right);
+            ev.Graphics.DrawString((payment[5] - storno_payment[5]).ToString("N2"), printFont, myBrush, r, ls_right);
 
             top = top + 15;
 
             r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
             ev.Graphics.DrawString("Mob. transfer: ", printFont, myBrush, r, ls_left);
-            ev.Graphics.DrawString((payment[6] - voucher_payment[6]).ToString("N2"), printFont, myBrush, r, ls_right);
+            ev.Graphics.DrawString((payment[6] - storno_payment[6]).ToString("N2"), printFont, myBrush, r, ls_right);
 
 
 
@@ -583,7 +583,7 @@ namespace Caffe_Kasa
                         try
                         {
                             ov_d = GetMyClass.toDouble(tax_summary[GetMyClass.seek_element(tax_summary, reader2_1["nazivStope"].ToString()), 1]);
-                            ov_d -= GetMyClass.toDouble(voucher_tax_summary[GetMyClass.seek_element(voucher_tax_summary, reader2_1["nazivStope"].ToString()), 1]);
+                            ov_d -= GetMyClass.toDouble(storno_tax_summary[GetMyClass.seek_element(storno_tax_summary, reader2_1["nazivStope"].ToString()), 1]);
                         }
                         catch { }
 
