@@ -571,7 +571,7 @@ namespace Caffe_Kasa
         #region [ Json ]
         public Object sendDataToSrvPOST(string jsonString, string url)
         {
-            Object json_losa = null;
+            Object json_odgovor = null;
             try
             {
 
@@ -588,7 +588,7 @@ namespace Caffe_Kasa
                 using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                 {
                     var result = streamReader.ReadToEnd();
-                    json_losa = JsonConvert.DeserializeObject(result);
+                    json_odgovor = JsonConvert.DeserializeObject(result);
                 }
 
             }
@@ -609,7 +609,7 @@ namespace Caffe_Kasa
 
             }
 
-            return json_losa;
+            return json_odgovor;
         }
 
         #endregion
@@ -633,7 +633,7 @@ namespace Caffe_Kasa
             var serializedString = System.Text.Json.JsonSerializer.Serialize(pin);
 
 
-            dynamic json_losa = null;
+            dynamic json_odgovor = null;
             try
             {
 
@@ -650,10 +650,10 @@ namespace Caffe_Kasa
                 using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                 {
                     var result = streamReader.ReadToEnd();
-                    json_losa = JsonConvert.DeserializeObject(result);
+                    json_odgovor = JsonConvert.DeserializeObject(result);
                 }
 
-                if (json_losa == "0100")
+                if (json_odgovor == "0100")
                 {
                     odg = true;
                 }

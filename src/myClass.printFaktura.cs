@@ -55,15 +55,15 @@ namespace Caffe_Kasa
 
                 if (_id_pp > 0) invoice1.buyerId = seekPibPP(_id_pp.ToString());
 
-                double Gotovina = _Cash, Kartica = _Card, Cek = _Check, bankovni = _Wire_Transfer, virmanom = _Mobile_Money;
-                if (_invoiceType != 4) { if (Gotovina == 0 && Kartica == 0 && Cek == 0 && bankovni == 0 && virmanom == 0) Gotovina = _sum; }
+                double Gotovina = _Cash, Kartica = _Card, Cek = _Check, bankovni = _Wire_Transfer, mobilniNovac = _Mobile_Money;
+                if (_invoiceType != 4) { if (Gotovina == 0 && Kartica == 0 && Cek == 0 && bankovni == 0 && mobilniNovac == 0) Gotovina = _sum; }
 
                 List<Invoice.Payment> payment1 = new List<Invoice.Payment>();
                 if (Gotovina != 0) payment1.Add(new Invoice.Payment { Amount = Gotovina.ToString(), paymentType = 1 });
                 if (Kartica != 0) payment1.Add(new Invoice.Payment { Amount = Kartica.ToString(), paymentType = 2 });
                 if (Cek != 0) payment1.Add(new Invoice.Payment { Amount = Cek.ToString(), paymentType = 3 });
                 if (bankovni != 0) payment1.Add(new Invoice.Payment { Amount = bankovni.ToString(), paymentType = 4 });
-                if (virmanom != 0) payment1.Add(new Invoice.Payment { Amount = virmanom.ToString(), paymentType = 6 });
+                if (mobilniNovac != 0) payment1.Add(new Invoice.Payment { Amount = mobilniNovac.ToString(), paymentType = 6 });
 
                 invoice1.payment = payment1;
 
@@ -140,7 +140,7 @@ namespace Caffe_Kasa
                         cmd8.Parameters.AddWithValue("@card", Kartica);
                         cmd8.Parameters.AddWithValue("@check", Cek);
                         cmd8.Parameters.AddWithValue("@wireTransfer", bankovni);
-                        cmd8.Parameters.AddWithValue("@mobileMoney", virmanom);
+                        cmd8.Parameters.AddWithValue("@mobileMoney", mobilniNovac);
                         cmd8.Parameters.AddWithValue("@datum", datum);
                         cmd8.Parameters.AddWithValue("@sdcDateTime", sdcDateTime2);
                         cmd8.Parameters.AddWithValue("@invoiceType", _invoiceType);
@@ -156,14 +156,14 @@ namespace Caffe_Kasa
                             {
                                 int categoryType = val.categoryType;
                                 string categoryTypeLabel = val.label;
-                                double taxBaseAmount = val.amount;
+                                double taxAmount = val.amount;
                                 double taxRate = val.rate;
                                 string categoryName = val.categoryName;
 
                                 query += string.Format("; Insert into taxItems (id_racuna, categoryType, label, amount, rate, categoryName) values (@idRacuna, @categoryType{0}, @label{0}, @amount{0}, @rate{0}, @categoryName{0})", taxIndex);
                                 cmd8.Parameters.AddWithValue("@categoryType" + taxIndex, categoryType);
                                 cmd8.Parameters.AddWithValue("@label" + taxIndex, categoryTypeLabel);
-                                cmd8.Parameters.AddWithValue("@amount" + taxIndex, taxBaseAmount);
+                                cmd8.Parameters.AddWithValue("@amount" + taxIndex, taxAmount);
                                 cmd8.Parameters.AddWithValue("@rate" + taxIndex, taxRate);
                                 cmd8.Parameters.AddWithValue("@categoryName" + taxIndex, categoryName);
                                 taxIndex++;

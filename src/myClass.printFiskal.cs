@@ -109,12 +109,12 @@ namespace Caffe_Kasa
                 string json = System.Text.Json.JsonSerializer.Serialize(invoice, new System.Text.Json.JsonSerializerOptions { Encoder = JavaScriptEncoder.Create(UnicodeRanges.All) });
                 /***  SLANJE PODATAKA NA FISKALNU KASU  ***/
                 sendPIN();
-                bool zaKasu3 = false;
+                bool checkInvoiceResult = false;
                 /***  SLANJE API.JSON  ***/
                 dynamic invoiceResponse = sendDataToSrvPOST(json, path_api);
-                try { if (invoiceResponse.sdcDateTime != null) { zaKasu3 = true; } } catch { }
-                result = zaKasu3;
-                if (zaKasu3)
+                try { if (invoiceResponse.sdcDateTime != null) { checkInvoiceResult = true; } } catch { }
+                result = checkInvoiceResult;
+                if (checkInvoiceResult)
                 {
                     string datum = invoiceResponse.sdcDateTime;
                     datum = datum.Substring(6, 4) + "-" + datum.Substring(0, 2) + "-" + datum.Substring(3, 2) + "T" + datum.Substring(11, 8) + "+01:00";
