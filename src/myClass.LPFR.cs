@@ -85,7 +85,7 @@ namespace Caffe_Kasa
                 Alignment = StringAlignment.Far
             };
 
-            topMargin += 15;
+            topMargin += gap;
 
             drawRect = new RectangleF(leftMargin, topMargin, width, gap);
 

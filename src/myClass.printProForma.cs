@@ -50,52 +50,52 @@ namespace Caffe_Kasa
 			RectangleF rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
 			ev.Graphics.DrawString(strTextArray[0], printFont, fontBrush, rect1, centerFormat);
 			StringFormat stringFormat = new StringFormat();
-			StringFormat streetFormat = new StringFormat();
-			streetFormat.Alignment= System.Drawing.StringAlignment.Far;
+			StringFormat rightFormat = new StringFormat();
+			rightFormat.Alignment= System.Drawing.StringAlignment.Far;
 			stringFormat.Alignment=System.Drawing.StringAlignment.Near;
-			topMargin += 15;
+			topMargin += lineHeight;
 			rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
 			string nasloviArtikli = "Артикли";
 			int ordinalNumber = 0;
 			int artStartIndex = seekEleInArr(strTextArray,nasloviArtikli);
 			for(int i=1; i<artStartIndex-1; i++)
 			{
-				topMargin += 15;
+				topMargin += lineHeight;
 				rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
-				string[] nasloviarts= Regex.Split(strTextArray[i],"   ");
-				List<string> nasrtresult = new List<string>();
-				foreach(var nasar in nasloviarts)
+				string[] headerColumns= Regex.Split(strTextArray[i],"   ");
+				List<string> headerResult = new List<string>();
+				foreach(var word in headerColumns)
 				{
-					if(!string.IsNullOrEmpty(nasar))
+					if(!string.IsNullOrEmpty(word))
 					{
-						nasrtresult.Add(nasar);
+						headerResult.Add(word);
 					}
 				}
-				nasloviarts=nasrtresult.ToArray();
+				headerColumns=headerResult.ToArray();
 				if(i<=6)
 				{
 					try
 					{
-						if(nasloviarts[1].Trim().Length>1)
+						if(headerColumns[1].Trim().Length>1)
 						{
-							ev.Graphics.DrawString(nasloviarts[0].Trim(), printFont, fontBrush, rect1, stringFormat);
-							ev.Graphics.DrawString(nasloviarts[1].Trim(), printFont, fontBrush, rect1, streetFormat);
+							ev.Graphics.DrawString(headerColumns[0].Trim(), printFont, fontBrush, rect1, stringFormat);
+							ev.Graphics.DrawString(headerColumns[1].Trim(), printFont, fontBrush, rect1, rightFormat);
 						} else {
-							ev.Graphics.DrawString(nasloviarts[0].Trim(), printFont, fontBrush, rect1, centerFormat);
+							ev.Graphics.DrawString(headerColumns[0].Trim(), printFont, fontBrush, rect1, centerFormat);
 						}
 					}
 					catch
 					{
-					ev.Graphics.DrawString(nasloviarts[0].Trim(), printFont, fontBrush, rect1, centerFormat);
+					ev.Graphics.DrawString(headerColumns[0].Trim(), printFont, fontBrush, rect1, centerFormat);
 					}
 				} else
 				{
-					ev.Graphics.DrawString(nasloviarts[0].Trim(), printFont, fontBrush, rect1, stringFormat);
-					ev.Graphics.DrawString(nasloviarts[1].Trim(), printFont, fontBrush, rect1, streetFormat);
+					ev.Graphics.DrawString(headerColumns[0].Trim(), printFont, fontBrush, rect1, stringFormat);
+					ev.Graphics.DrawString(headerColumns[1].Trim(), printFont, fontBrush, rect1, rightFormat);
 				}
 				ordinalNumber = i;
 			}
-			topMargin += 15;
+			topMargin += lineHeight;
 			ordinalNumber++;
 			int stLen = 10;
 			rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
@@ -106,12 +106,12 @@ namespace Caffe_Kasa
 				strTextArray[ordinalNumber] = strTextArray[ordinalNumber].Replace("-", "");
 			}
 			ev.Graphics.DrawString(centeredString(strTextArray[ordinalNumber].Trim(), (paperSize/2)+stLen, '-'), printFont, fontBrush, rect1, centerFormat);
-			topMargin += 15;
+			topMargin += lineHeight;
 			ordinalNumber++;
 			rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
 			ev.Graphics.DrawString(strTextArray[ordinalNumber].Trim(), printFont, fontBrush, rect1, stringFormat);
 
-			topMargin += 15;
+			topMargin += lineHeight;
 			ordinalNumber++;
 			rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
 			ev.Graphics.DrawString(strTextArray[ordinalNumber].Trim(), printFont, fontBrush, rect1, stringFormat);
@@ -119,67 +119,67 @@ namespace Caffe_Kasa
 
 			string[] headerArray = Regex.Split(strTextArray[ordinalNumber]," ");
 			List<string> hdrresult = new List<string>();
-			foreach(var nasar in headerArray)
+			foreach(var word in headerArray)
 			{
-				if(!string.IsNullOrEmpty(nasar))
+				if(!string.IsNullOrEmpty(word))
 				{
-					hdrresult.Add(nasar);
+					hdrresult.Add(word);
 				}
 			}
 			headerArray = hdrresult.ToArray();
-			topMargin += 15;
+			topMargin += lineHeight;
 			rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
 			ev.Graphics.DrawString(headerArray[0],  printFont, fontBrush, rect1, stringFormat);
 			if(paperSize==80)
 			{
 				rect1 = new RectangleF(leftMargin, topMargin, lineWidth-172, lineHeight);
-				ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, streetFormat);
+				ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, rightFormat);
 				rect1 = new RectangleF(leftMargin, topMargin, lineWidth-84, lineHeight);
-				ev.Graphics.DrawString(headerArray[2], printFont, fontBrush, rect1, streetFormat);
+				ev.Graphics.DrawString(headerArray[2], printFont, fontBrush, rect1, rightFormat);
 			}  else
 			{
 				rect1 = new RectangleF(leftMargin, topMargin, lineWidth-109, lineHeight);
-				ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, streetFormat);
+				ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, rightFormat);
 				rect1 = new RectangleF(leftMargin, topMargin, lineWidth-47, lineHeight);
-				ev.Graphics.DrawString(headerArray[2], printFont, fontBrush, rect1, streetFormat);
+				ev.Graphics.DrawString(headerArray[2], printFont, fontBrush, rect1, rightFormat);
 			}
 			rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
-			ev.Graphics.DrawString(headerArray[3], printFont, fontBrush, rect1, streetFormat);
+			ev.Graphics.DrawString(headerArray[3], printFont, fontBrush, rect1, rightFormat);
 			ordinalNumber++;
 			for(int h=(artStartIndex+3); h<strTextArray.Count(); h+=2)
 			{
 				if (strTextArray[h].Substring(0,5) != "-----" )
 				{
-					topMargin += 15;
+					topMargin += lineHeight;
 					rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
 					ev.Graphics.DrawString(strTextArray[h], printFont, fontBrush, rect1, stringFormat);
 					headerArray = null;
 					headerArray = Regex.Split(strTextArray[h+1]," ");
 					hdrresult = new List<string>();
-					foreach(var nasar in headerArray)
+					foreach(var word in headerArray)
 					{
-						if(!string.IsNullOrEmpty(nasar))
+						if(!string.IsNullOrEmpty(word))
 						{
-							hdrresult.Add(nasar);
+							hdrresult.Add(word);
 						}
 					}
 					headerArray = hdrresult.ToArray();
-					topMargin += 15;
+					topMargin += lineHeight;
 					if(paperSize==80)
 					{
 						rect1 = new RectangleF(leftMargin, topMargin, lineWidth-172, lineHeight);
-						ev.Graphics.DrawString(headerArray[0], printFont, fontBrush, rect1, streetFormat);
+						ev.Graphics.DrawString(headerArray[0], printFont, fontBrush, rect1, rightFormat);
 						rect1 = new RectangleF(leftMargin, topMargin, lineWidth-84, lineHeight);
-						ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, streetFormat);
+						ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, rightFormat);
 					} else
 					{
 						rect1 = new RectangleF(leftMargin, topMargin, lineWidth-109, lineHeight);
-						ev.Graphics.DrawString(headerArray[0], printFont, fontBrush, rect1, streetFormat);
+						ev.Graphics.DrawString(headerArray[0], printFont, fontBrush, rect1, rightFormat);
 						rect1 = new RectangleF(leftMargin, topMargin, lineWidth-47, lineHeight);
-						ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, streetFormat);
+						ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, rightFormat);
 					}
 					rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
-					ev.Graphics.DrawString(headerArray[2], printFont, fontBrush, rect1, streetFormat);
+					ev.Graphics.DrawString(headerArray[2], printFont, fontBrush, rect1, rightFormat);
 					ordinalNumber=h+1;
 				}else
 				{
@@ -187,7 +187,7 @@ namespace Caffe_Kasa
 				}
 			}
 			ordinalNumber++;
-			topMargin += 15;
+			topMargin += lineHeight;
 			rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
 			ev.Graphics.DrawString(centeredString(strTextArray[ordinalNumber],paperSize,'-'), printFont, fontBrush, rect1, centerFormat);
 			ordinalNumber++;
@@ -195,36 +195,36 @@ namespace Caffe_Kasa
 			{
 				if (strTextArray[i].Substring(0,8) != "========" )
 				{
-					topMargin += 15;
+					topMargin += lineHeight;
 					rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
 					headerArray = Regex.Split(strTextArray[i],"    ");
 					hdrresult = new List<string>();
-					foreach(var nasar in headerArray)
+					foreach(var word in headerArray)
 					{
-						if(!string.IsNullOrEmpty(nasar))
+						if(!string.IsNullOrEmpty(word))
 						{
-							hdrresult.Add(nasar);
+							hdrresult.Add(word);
 						}
 					}
 					headerArray = hdrresult.ToArray();
 					ev.Graphics.DrawString(headerArray[0], printFont, fontBrush, rect1, stringFormat);
-					ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, streetFormat);
+					ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, rightFormat);
 				}else
 				{
 					ordinalNumber=i;
 					break;
 				}
 			}
-			topMargin += 15;
+			topMargin += lineHeight;
 			rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
 			ev.Graphics.DrawString(centeredString(strTextArray[ordinalNumber],paperSize/2,'='), printFont, fontBrush, rect1, centerFormat);
 
-			topMargin += 15;
+			topMargin += lineHeight;
 			ordinalNumber++;
 			rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
 			ev.Graphics.DrawString(centeredString(strTextArray[ordinalNumber].Trim(),paperSize/2,' '), printFont, fontBrush, rect1, centerFormat);
 
-			topMargin += 15;
+			topMargin += lineHeight;
 			ordinalNumber++;
 			rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
 			strTextArray[ordinalNumber] = strTextArray[ordinalNumber].Replace("=", "");
@@ -235,15 +235,15 @@ namespace Caffe_Kasa
 			{
 				if (strTextArray[i].Substring(0,5) != "-----" )
 				{
-					topMargin += 15;
+					topMargin += lineHeight;
 					headerArray = null;
 					headerArray = Regex.Split(strTextArray[i]," ");
 					hdrresult = new List<string>();
-					foreach(var nasar in headerArray)
+					foreach(var word in headerArray)
 					{
-						if(!string.IsNullOrEmpty(nasar))
+						if(!string.IsNullOrEmpty(word))
 						{
-							hdrresult.Add(nasar);
+							hdrresult.Add(word);
 						}
 					}
 					headerArray = hdrresult.ToArray();
@@ -252,25 +252,25 @@ namespace Caffe_Kasa
 					if(paperSize==80)
 					{
 						rect1 = new RectangleF(leftMargin, topMargin, lineWidth-172, lineHeight);
-						ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, streetFormat);
+						ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, rightFormat);
 						rect1 = new RectangleF(leftMargin, topMargin, lineWidth-84, lineHeight);
-						ev.Graphics.DrawString(headerArray[2], printFont, fontBrush, rect1, streetFormat);
+						ev.Graphics.DrawString(headerArray[2], printFont, fontBrush, rect1, rightFormat);
 					} else
 					{
 						rect1 = new RectangleF(leftMargin, topMargin, lineWidth-109, lineHeight);
-						ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, streetFormat);
+						ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, rightFormat);
 						rect1 = new RectangleF(leftMargin, topMargin, lineWidth-47, lineHeight);
-						ev.Graphics.DrawString(headerArray[2], printFont, fontBrush, rect1, streetFormat);
+						ev.Graphics.DrawString(headerArray[2], printFont, fontBrush, rect1, rightFormat);
 					}
 					rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
-					ev.Graphics.DrawString(headerArray[3], printFont, fontBrush, rect1, streetFormat);
+					ev.Graphics.DrawString(headerArray[3], printFont, fontBrush, rect1, rightFormat);
 				}else
 				{
 					ordinalNumber=i;
 					break;
 				}
 			}
-			topMargin += 15;
+			topMargin += lineHeight;
 			rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
 			ev.Graphics.DrawString(centeredString(strTextArray[ordinalNumber],paperSize,'-'), printFont, fontBrush, rect1, centerFormat);
 			ordinalNumber++;
@@ -278,22 +278,22 @@ namespace Caffe_Kasa
 			headerArray = null;
 			headerArray = Regex.Split(strTextArray[ordinalNumber],"   ");
 			hdrresult = new List<string>();
-			foreach(var nasar in headerArray)
+			foreach(var word in headerArray)
 			{
-				if(!string.IsNullOrEmpty(nasar))
+				if(!string.IsNullOrEmpty(word))
 				{
-					hdrresult.Add(nasar);
+					hdrresult.Add(word);
 				}
 			}
 			headerArray = hdrresult.ToArray();
 
-			topMargin += 15;
+			topMargin += lineHeight;
 			rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
 			ev.Graphics.DrawString(headerArray[0], printFont, fontBrush, rect1, stringFormat);
-			ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, streetFormat);
+			ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, rightFormat);
 			ordinalNumber++;
 
-			topMargin += 15;
+			topMargin += lineHeight;
 			rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
 			ev.Graphics.DrawString(centeredString(strTextArray[ordinalNumber],paperSize/2,'='), printFont, fontBrush, rect1, centerFormat);
 			headerArray = null;
@@ -301,26 +301,26 @@ namespace Caffe_Kasa
 			ordinalNumber++;
 			headerArray = Regex.Split(strTextArray[ordinalNumber],"    ");
 			hdrresult = new List<string>();
-			foreach(var nasar in headerArray)
+			foreach(var word in headerArray)
 			{
-				if(!string.IsNullOrEmpty(nasar))
+				if(!string.IsNullOrEmpty(word))
 				{
-					hdrresult.Add(nasar);
+					hdrresult.Add(word);
 				}
 			}
 			headerArray = hdrresult.ToArray();
 			if(paperSize==80)
 			{
-				topMargin += 15;
+				topMargin += lineHeight;
 				rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
 				ev.Graphics.DrawString(headerArray[0], printFont, fontBrush, rect1, stringFormat);
-				ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, streetFormat);
+				ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, rightFormat);
 			} else
 			{
-				topMargin += 15;
+				topMargin += lineHeight;
 				rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
 				ev.Graphics.DrawString(headerArray[0], printFont, fontBrush, rect1, stringFormat);
-				topMargin += 15;
+				topMargin += lineHeight;
 				rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
 				ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, stringFormat);
 			}
@@ -329,26 +329,26 @@ namespace Caffe_Kasa
 			ordinalNumber++;
 			headerArray = Regex.Split(strTextArray[ordinalNumber],"  ");
 			hdrresult = new List<string>();
-			foreach(var nasar in headerArray)
+			foreach(var word in headerArray)
 			{
-				if(!string.IsNullOrEmpty(nasar))
+				if(!string.IsNullOrEmpty(word))
 				{
-					hdrresult.Add(nasar);
+					hdrresult.Add(word);
 				}
 			}
 			headerArray = hdrresult.ToArray();
 			if(paperSize==80)
 			{
-				topMargin += 15;
+				topMargin += lineHeight;
 				rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
 				ev.Graphics.DrawString(headerArray[0],printFont, fontBrush, rect1, stringFormat);
-				ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, streetFormat);
+				ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, rightFormat);
 			} else
 			{
-				topMargin += 15;
+				topMargin += lineHeight;
 				rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
 				ev.Graphics.DrawString(headerArray[0], printFont, fontBrush, rect1, stringFormat);
-				topMargin += 15;
+				topMargin += lineHeight;
 				rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
 				ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, stringFormat);
 			}
@@ -357,31 +357,31 @@ namespace Caffe_Kasa
 			ordinalNumber++;
 			headerArray = Regex.Split(strTextArray[ordinalNumber],"    ");
 			hdrresult = new List<string>();
-			foreach(var nasar in headerArray)
+			foreach(var word in headerArray)
 			{
-				if(!string.IsNullOrEmpty(nasar))
+				if(!string.IsNullOrEmpty(word))
 				{
-					hdrresult.Add(nasar);
+					hdrresult.Add(word);
 				}
 			}
 			headerArray = hdrresult.ToArray();
 			if(paperSize==80)
 			{
-				topMargin += 15;
+				topMargin += lineHeight;
 				rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
 				ev.Graphics.DrawString(headerArray[0], printFont, fontBrush, rect1, stringFormat);
-				ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, streetFormat);
+				ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, rightFormat);
 			} else
 			{
-				topMargin += 15;
+				topMargin += lineHeight;
 				rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
 				ev.Graphics.DrawString(headerArray[0], printFont, fontBrush, rect1, stringFormat);
-				topMargin += 15;
+				topMargin += lineHeight;
 				rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
 				ev.Graphics.DrawString(headerArray[1], printFont, fontBrush, rect1, stringFormat);
 			}
 			ordinalNumber++;
-			topMargin += 15;
+			topMargin += lineHeight;
 			rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
 			ev.Graphics.DrawString(centeredString(strTextArray[ordinalNumber],paperSize/2, '='), printFont, fontBrush, rect1,  centerFormat);
 
@@ -392,7 +392,7 @@ namespace Caffe_Kasa
 			Image ex1 = (Bitmap)qrCodeImage.Clone();
 			if(paperSize==80)
 			{
-				ev.Graphics.DrawImage(ex1, 42, topMargin + 15, 200, 200);
+				ev.Graphics.DrawImage(ex1, 42, topMargin + lineHeight, 200, 200);
 				ordinalNumber++;
 				topMargin += 210;
 				rect1 = new RectangleF(leftMargin, topMargin, lineWidth, lineHeight);
