@@ -28,8 +28,8 @@ namespace Caffe_Kasa
             {
                 pageWidth = 192;
             }
-            float linesPerPage = 15;
-            float linesAmount = 5;
+            float lineHeight = 15;
+            float leftMargin = 5;
             float top = 40;
 
             System.Drawing.Image logo = Properties.Resources.logos_black;
@@ -51,7 +51,7 @@ namespace Caffe_Kasa
             StrFormat.LineAlignment = StringAlignment.Center;
             StrFormat.Alignment = StringAlignment.Center;
 
-            RectangleF r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            RectangleF r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             if (myClass.paperSize == 80)
             {
                 ev.Graphics.DrawString(GetMyClass.centeredString("=", myClass.paperSize / 2 + 10, '='), printFont, myBrush, r, StrFormat);
@@ -60,8 +60,8 @@ namespace Caffe_Kasa
             {
                 ev.Graphics.DrawString(GetMyClass.centeredString("=", myClass.paperSize / 2, '='), printFont, myBrush, r, StrFormat);
             }
-            top = top + 15;
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            top = top + lineHeight;
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString(myClass.firma, printFont, myBrush, r, StrFormat);
 
             StringFormat ls_left = new StringFormat();
@@ -70,16 +70,16 @@ namespace Caffe_Kasa
             StringFormat ls_right = new StringFormat();
             ls_right.Alignment = StringAlignment.Far;
 
-            top = top + 15;
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            top = top + lineHeight;
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString(myClass.fAdresa.Trim(), printFont, myBrush, r, StrFormat);
-            top = top + 15;
+            top = top + lineHeight;
 
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString(myClass.fMesto.Trim(), printFont, myBrush, r, StrFormat);
 
-            top = top + 15;
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            top = top + lineHeight;
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             if (myClass.paperSize == 80)
             {
                 ev.Graphics.DrawString(GetMyClass.centeredString("=", myClass.paperSize / 2 + 10, '='), printFont, myBrush, r, StrFormat);
@@ -88,25 +88,25 @@ namespace Caffe_Kasa
             {
                 ev.Graphics.DrawString(GetMyClass.centeredString("=", myClass.paperSize / 2, '='), printFont, myBrush, r, StrFormat);
             }
-            top = top + 15;
+            top = top + lineHeight;
 
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString("PRESEK STANJA", printFont, myBrush, r, StrFormat);
 
 
-            top = top + 15;
+            top = top + lineHeight;
 
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString("Radna stanica " + myClass._computer_id, printFont, myBrush, r, StrFormat);
 
-            top = top + 15;
+            top = top + lineHeight;
 
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString("Štampano: " + DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss"), printFont, myBrush, r, ls_left);
 
 
-            top = top + 15;
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            top = top + lineHeight;
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             if (myClass.paperSize == 80)
             {
                 ev.Graphics.DrawString(GetMyClass.centeredString("=", myClass.paperSize / 2 + 10, '='), printFont, myBrush, r, StrFormat);
@@ -116,9 +116,9 @@ namespace Caffe_Kasa
                 ev.Graphics.DrawString(GetMyClass.centeredString("=", myClass.paperSize / 2, '='), printFont, myBrush, r, StrFormat);
             }
 
-            top = top + 15;
+            top = top + lineHeight;
 
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString("Specifikacija prodaje", printFont, myBrush, r, StrFormat);
 
             double[] payment = new double[7];
@@ -179,51 +179,51 @@ namespace Caffe_Kasa
             }
 
 
-            top = top + 15;
+            top = top + lineHeight;
 
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString("Ostali načini plaćanja: ", printFont, myBrush, r, ls_left);
             ev.Graphics.DrawString(payment[0].ToString("N2"), printFont, myBrush, r, ls_right);
 
-            top = top + 15;
+            top = top + lineHeight;
 
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString("Gotovinsko plaćanje: ", printFont, myBrush, r, ls_left);
             ev.Graphics.DrawString(payment[1].ToString("N2"), printFont, myBrush, r, ls_right);
 
-            top = top + 15;
+            top = top + lineHeight;
 
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString("Kartica: ", printFont, myBrush, r, ls_left);
             ev.Graphics.DrawString(payment[2].ToString("N2"), printFont, myBrush, r, ls_right);
 
-            top = top + 15;
+            top = top + lineHeight;
 
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString("Ček: ", printFont, myBrush, r, ls_left);
             ev.Graphics.DrawString(payment[3].ToString("N2"), printFont, myBrush, r, ls_right);
 
-            top = top + 15;
+            top = top + lineHeight;
 
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString("Virmansko plaćanje: ", printFont, myBrush, r, ls_left);
             ev.Graphics.DrawString(payment[4].ToString("N2"), printFont, myBrush, r, ls_right);
 
-            top = top + 15;
+            top = top + lineHeight;
 
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString("Vaučera: ", printFont, myBrush, r, ls_left);
             ev.Graphics.DrawString(payment[5].ToString("N2"), printFont, myBrush, r, ls_right);
 
-            top = top + 15;
+            top = top + lineHeight;
 
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString("Mob. transfer: ", printFont, myBrush, r, ls_left);
             ev.Graphics.DrawString(payment[6].ToString("N2"), printFont, myBrush, r, ls_right);
 
 
-            top = top + 15;
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            top = top + lineHeight;
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString("Specifikacija izlaznog PDV-a", printFont, myBrush, r, StrFormat);
 
             string[,] tax_summary = new string[30, 3];
@@ -273,9 +273,9 @@ namespace Caffe_Kasa
                 {
                     try
                     {
-                        top = top + 15;
+                        top = top + lineHeight;
 
-                        r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+                        r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
                         ev.Graphics.DrawString("Stopa: " + reader2_1["nazivStope"].ToString() + " - " + reader2_1["vrednost"].ToString() + "%", printFont, myBrush, r, ls_left);
                         double ts_d = 0;
                         try
@@ -300,8 +300,8 @@ namespace Caffe_Kasa
 
             }
 
-            top = top + 15;
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            top = top + lineHeight;
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             if (myClass.paperSize == 80)
             {
                 ev.Graphics.DrawString(GetMyClass.centeredString("=", myClass.paperSize / 2 + 10, '='), printFont, myBrush, r, StrFormat);
@@ -322,9 +322,9 @@ namespace Caffe_Kasa
             storno_payment[6] = 0;
 
 
-            top = top + 15;
+            top = top + lineHeight;
 
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString("Specifikacija STORNIRANE prodaje", printFont, myBrush, r, StrFormat);
 
 
@@ -360,50 +360,50 @@ namespace Caffe_Kasa
 
             }
 
-            top = top + 15;
+            top = top + lineHeight;
 
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString("Ostali načini plaćanja: ", printFont, myBrush, r, ls_left);
             ev.Graphics.DrawString(storno_payment[0].ToString("N2"), printFont, myBrush, r, ls_right);
 
-            top = top + 15;
+            top = top + lineHeight;
 
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString("Gotovinsko plaćanje: ", printFont, myBrush, r, ls_left);
             ev.Graphics.DrawString(storno_payment[1].ToString("N2"), printFont, myBrush, r, ls_right);
 
-            top = top + 15;
+            top = top + lineHeight;
 
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString("Kartica: ", printFont, myBrush, r, ls_left);
             ev.Graphics.DrawString(storno_payment[2].ToString("N2"), printFont, myBrush, r, ls_right);
 
-            top = top + 15;
+            top = top + lineHeight;
 
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString("Ček: ", printFont, myBrush, r, ls_left);
             ev.Graphics.DrawString(storno_payment[3].ToString("N2"), printFont, myBrush, r, ls_right);
 
-            top = top + 15;
+            top = top + lineHeight;
 
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString("Virmansko plaćanje: ", printFont, myBrush, r, ls_left);
             ev.Graphics.DrawString(storno_payment[4].ToString("N2"), printFont, myBrush, r, ls_right);
 
-            top = top + 15;
+            top = top + lineHeight;
 
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString("Vaučera: ", printFont, myBrush, r, ls_left);
             ev.Graphics.DrawString(storno_payment[5].ToString("N2"), printFont, myBrush, r, ls_right);
 
-            top = top + 15;
+            top = top + lineHeight;
 
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString("Mob. transfer: ", printFont, myBrush, r, ls_left);
             ev.Graphics.DrawString(storno_payment[6].ToString("N2"), printFont, myBrush, r, ls_right);
 
-            top = top + 15;
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            top = top + lineHeight;
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString("Specifikacija STORNIRANOG izlaznog PDV-a", printFont, myBrush, r, StrFormat);
 
 
@@ -455,9 +455,9 @@ namespace Caffe_Kasa
                 {
                     try
                     {
-                        top = top + 15;
+                        top = top + lineHeight;
 
-                        r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+                        r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
                         ev.Graphics.DrawString("Stopa: " + reader2_1["nazivStope"].ToString() + " - " + reader2_1["vrednost"].ToString() + "%", printFont, myBrush, r, ls_left);
                         double tvs_d = 0;
                         try
@@ -479,9 +479,9 @@ namespace Caffe_Kasa
 
             }
 
-            top = top + 15;
-            top = top + 15;
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            top = top + lineHeight;
+            top = top + lineHeight;
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             if (myClass.paperSize == 80)
             {
                 ev.Graphics.DrawString(GetMyClass.centeredString("=", myClass.paperSize / 2 + 10, '='), printFont, myBrush, r, StrFormat);
@@ -491,13 +491,13 @@ namespace Caffe_Kasa
                 ev.Graphics.DrawString(GetMyClass.centeredString("=", myClass.paperSize / 2, '='), printFont, myBrush, r, StrFormat);
             }
 
-            top = top + 15;
+            top = top + lineHeight;
 
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString("ZBIRNA SPECIFIKACIJA PRODAJE", printFont, myBrush, r, StrFormat);
 
-            top = top + 15;
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            top = top + lineHeight;
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             if (myClass.paperSize == 80)
             {
                 ev.Graphics.DrawString(GetMyClass.centeredString("=", myClass.paperSize / 2 + 10, '='), printFont, myBrush, r, StrFormat);
@@ -510,52 +510,52 @@ namespace Caffe_Kasa
 
 
 
-            top = top + 15;
+            top = top + lineHeight;
 
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString("Ostali načini plaćanja: ", printFont, myBrush, r, ls_left);
             ev.Graphics.DrawString((payment[0] - storno_payment[0]).ToString("N2"), printFont, myBrush, r, ls_right);
 
-            top = top + 15;
+            top = top + lineHeight;
 
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString("Gotovinsko plaćanje: ", printFont, myBrush, r, ls_left);
             ev.Graphics.DrawString((payment[1] - storno_payment[1]).ToString("N2"), printFont, myBrush, r, ls_right);
 
-            top = top + 15;
+            top = top + lineHeight;
 
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString("Kartica: ", printFont, myBrush, r, ls_left);
             ev.Graphics.DrawString((payment[2] - storno_payment[2]).ToString("N2"), printFont, myBrush, r, ls_right);
 
-            top = top + 15;
+            top = top + lineHeight;
 
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString("Ček: ", printFont, myBrush, r, ls_left);
             ev.Graphics.DrawString((payment[3] - storno_payment[3]).ToString("N2"), printFont, myBrush, r, ls_right);
 
-            top = top + 15;
+            top = top + lineHeight;
 
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString("Virmansko plaćanje: ", printFont, myBrush, r, ls_left);
             ev.Graphics.DrawString((payment[4] - storno_payment[4]).ToString("N2"), printFont, myBrush, r, ls_right);
 
-            top = top + 15;
+            top = top + lineHeight;
 
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString("Vaučera: ", printFont, myBrush, r, ls_left);
             ev.Graphics.DrawString((payment[5] - storno_payment[5]).ToString("N2"), printFont, myBrush, r, ls_right);
 
-            top = top + 15;
+            top = top + lineHeight;
 
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString("Mob. transfer: ", printFont, myBrush, r, ls_left);
             ev.Graphics.DrawString((payment[6] - storno_payment[6]).ToString("N2"), printFont, myBrush, r, ls_right);
 
 
 
-            top = top + 15;
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            top = top + lineHeight;
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             ev.Graphics.DrawString("ZBIRNA SPECIFIKACIJA IZLAZNOG PDV-a", printFont, myBrush, r, StrFormat);
 
 
@@ -575,9 +575,9 @@ namespace Caffe_Kasa
                 {
                     try
                     {
-                        top = top + 15;
+                        top = top + lineHeight;
 
-                        r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+                        r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
                         ev.Graphics.DrawString("Stopa: " + reader2_1["nazivStope"].ToString() + " - " + reader2_1["vrednost"].ToString() + "%", printFont, myBrush, r, ls_left);
                         double ov_d = 0;
                         try
@@ -599,8 +599,8 @@ namespace Caffe_Kasa
 
 
             }
-            top = top + 15;
-            r = new RectangleF(linesAmount, top, pageWidth, linesPerPage);
+            top = top + lineHeight;
+            r = new RectangleF(leftMargin, top, pageWidth, lineHeight);
             if (myClass.paperSize == 80)
             {
                 ev.Graphics.DrawString(GetMyClass.centeredString("=", myClass.paperSize / 2 + 10, '='), printFont, myBrush, r, StrFormat);
